@@ -100,24 +100,24 @@ namespace DeleakerConsole
                     {
                         switch (state)
                         {
-                            case RegistrationServiceState.RegistrationState_Connecting:
+                            case RegistrationServiceState.ConnectingToLicenseServer:
                                 if (!firstTimeLicenseLeased)
                                     Console.WriteLine("Connecting to license server...");
                                 break;
-                            case RegistrationServiceState.RegistrationState_Leased:
+                            case RegistrationServiceState.Ready:
                                 if (!firstTimeLicenseLeased)
                                     Console.WriteLine("Leased the license");
                                 licenseLeased.Set();
                                 break;
-                            case RegistrationServiceState.RegistrationState_Reconnecting:
+                            case RegistrationServiceState.WaitingForReconnectingToLicenseServer:
                                 if (!firstTimeLicenseLeased)
                                     Console.WriteLine("Reconnecting to license server...");
                                 break;
-                            case RegistrationServiceState.RegistrationState_Released:
+                            case RegistrationServiceState.ReleasingLicense:
                                 if (!firstTimeLicenseLeased)
                                     Console.WriteLine("Releasing license...");
                                 break;
-                            case RegistrationServiceState.RegistrationState_Failed:
+                            case RegistrationServiceState.FailedToConnectToLicenseServer:
                                 Console.WriteLine("Failed to connect to license server...");
                                 break;
                         }
@@ -563,8 +563,8 @@ DeleakerConsole.exe --save-snapshot-period 3 --snapshot-database leaks.dsnapshot
         /// </summary>
         public void OnStopDebugging(bool bTerminated, uint exitCode)
         {
-            _debuggerStopped.Set();
             _processExited = true;
+            _debuggerStopped.Set();
         }
 
         public void OnUnhandledException(uint pid, uint ExceptionCode, ulong ExceptionAddress, bool Is32BitProcess, ref bool pbSaveDump, ref string pbstrDumpPath)

@@ -1,16 +1,26 @@
 using System;
 using System.Collections.Generic;
+using Microsoft.VisualStudio.Shell;
+using LanriTo;
+using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Velnofen.DeleakerVSPackage
 {
 	/// <summary>
+	/// Реализация нашей службы "приёмника" для передачи сообщений от Deleaker
 	/// Adapter that forwards every LanriTo host request to the package. It holds no state
 	/// of its own.
 	/// </summary>
-	class DeleakerControlHostImpl : LanriTo.DeleakerControlHost
+	partial class DeleakerControlHostImpl : DeleakerControlHost
 	{
+		/// <summary>
+		/// Every member forwards to this package, so it must outlive the host.
+		/// </summary>
 		DeleakerVSPackage _Package;
 
+		/// <summary>
+		/// Every host call forwards to this package, so it must not be null.
+		/// </summary>
 		public DeleakerControlHostImpl(DeleakerVSPackage Package)
 		{
 			_Package = Package;
@@ -53,24 +63,28 @@ namespace Velnofen.DeleakerVSPackage
 			return VSUtils.GetSourceFiles(_Package.Dte.Solution);
 		}
 
-		public override LanriTo.IThemeProvider GetThemeProvider()
+		/// <summary>
+		/// Picks a theme provider by the environment's version string; returns null when the UI shell
+		/// service or the DTE object is unavailable, so callers must handle having no theme.
+		/// </summary>
+		public override IThemeProvider GetThemeProvider()
 		{
-			Microsoft.VisualStudio.Shell.Interop.IVsUIShell2 vsShell =
-				(Microsoft.VisualStudio.Shell.Interop.IVsUIShell2)_Package.GetService_(typeof(Microsoft.VisualStudio.Shell.Interop.SVsUIShell));
-
-			// Returns no theme provider when the UI shell service or the DTE is not available, so
-			// callers must handle null.
-			if (null == vsShell)
+			// Returns null instead of throwing when the shell service or its IVsUIShell2 interface
+			// is unavailable, so callers must handle a missing theme provider.
+			IVsUIShell2 uiShell = _Package.GetService_(typeof(SVsUIShell)) as IVsUIShell2;
+			if (uiShell == null)
 				return null;
 
-			if (null == _Package.Dte)
+			// Dte can be null, for example before the package has it; then no theme is chosen.
+			EnvDTE.DTE dte = _Package.Dte;
+			if (dte == null)
 				return null;
-			string dteVersion = _Package.Dte.Version;
 			// Only the exact DTE version strings "8.0" and "9.0" get the older colour set. Every
 			// other string, including unknown future ones, gets the __VSSYSCOLOREX3 provider.
-			if (("8.0" == dteVersion) || ("9.0" == dteVersion))
-				return new VS2008OrLowerThemeProvider(vsShell);	
-			return new VS2010OrHigherThemeProvider(vsShell);
+			string Version = dte.Version;
+			if (Version == "8.0" || Version == "9.0")
+				return new VS2008OrLowerThemeProvider(uiShell);
+			return new VS2010OrHigherThemeProvider(uiShell);
 		}
 	}
 }

@@ -296,12 +296,12 @@ namespace Velnofen.DeleakerVSPackage
 
 		void OnMenuBuy(object sender, EventArgs e)
 		{
-			Process.Start(Consts.OrderPage);
+			System.Diagnostics.Process.Start(Consts.OrderPage);
 		}
 
 		void OnMenuHomePage(object sender, EventArgs e)
 		{
-			Process.Start(Consts.HomePage);
+			System.Diagnostics.Process.Start(Consts.HomePage);
 		}
 
 		#endregion

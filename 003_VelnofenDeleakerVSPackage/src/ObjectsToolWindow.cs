@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.ComponentModel.Design;
 using Microsoft.VisualStudio.Shell;
 using LanriTo;
+using DeleakerSDK;
 using System.Windows.Forms;
 
 namespace Velnofen.DeleakerVSPackage

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.Shell;
 using System.Drawing.Design;
-using LanriTo.PageControls;
 using Microsoft.VisualStudio.Shell.Interop;
 
 

@@ -13,7 +13,7 @@ namespace LanriTo {
                 throw new ArgumentNullException(nameof(control));
             }
             if(control.InvokeRequired) {
-                if(invokeType == InvokeType.Sync) {
+                if(invokeType == InvokeType.Synchronous) {
                     // Re-enters on the UI thread so the disposed check runs there, just before the
                     // action.
                     control.Invoke(new Action(() => { SafeInvoke(control, action, invokeType); }));

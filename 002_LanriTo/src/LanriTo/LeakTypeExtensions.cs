@@ -76,7 +76,7 @@ namespace LanriTo
         /// Each category covers several SDK object types; the array is new on each call, so callers
         /// may change it.
         /// </summary>
-        public static DeEnumObjectType[] ToObjectTypes(LeakType LeakType)
+        public static DeEnumObjectType[] ToObjectTypes(this LeakType LeakType)
         {
             switch (LeakType)
             {

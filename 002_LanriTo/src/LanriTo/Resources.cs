@@ -338,13 +338,11 @@ namespace LanriTo {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hide &quot;%1&quot; functions leaks.
+        ///   Looks up a localized string similar to Hide &quot;{0}&quot; functions leaks.
         /// </summary>
         public static string HideLeaksFromFunctionTemplate {
             get {
-                // The placeholder is "%1", not "{0}". string.Format leaves "%1" untouched, so the
-                // caller has to substitute it another way, such as a Replace on "%1". A
-                // translation must keep the literal "%1" or the name will not appear.
+                // The placeholder is "{0}": callers fill it with string.Format.
                 return ResourceManager.GetString("HideLeaksFromFunctionTemplate", resourceCulture);
             }
         }
@@ -361,12 +359,11 @@ namespace LanriTo {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hide &quot;%1&quot; module leaks.
+        ///   Looks up a localized string similar to Hide &quot;{0}&quot; module leaks.
         /// </summary>
         public static string HideLeaksFromModuleTemplate {
             get {
-                // This takes a "%1" module name the same way as HideLeaksFromModule. It differs
-                // only in the wording around the placeholder.
+                // This takes a "{0}" module name through string.Format.
                 return ResourceManager.GetString("HideLeaksFromModuleTemplate", resourceCulture);
             }
         }
@@ -718,13 +715,12 @@ namespace LanriTo {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Always ignore symbol loading for &quot;%1&quot;.
+        ///   Looks up a localized string similar to Always ignore symbol loading for &quot;{0}&quot;.
         /// </summary>
         public static string SymbolLoadInformationMenuItemTextTemplate {
             get {
-                // This is the "%1" template paired with
-                // NoSymbolLoadInformationMenuItemTextTemplate. Both are filled by replacing "%1"
-                // with the same kind of value.
+                // This is the "{0}" template paired with
+                // NoSymbolLoadInformationMenuItemTextTemplate; callers fill it with string.Format.
                 return ResourceManager.GetString("SymbolLoadInformationMenuItemTextTemplate", resourceCulture);
             }
         }

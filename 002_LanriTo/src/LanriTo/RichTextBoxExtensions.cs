@@ -17,7 +17,7 @@ namespace LanriTo {
             RichTextBox.SelectionColor = RichTextBox.ForeColor;
         }
 
-        public static void AppendText(RichTextBox RichTextBox, string text, DeEnumLogLevel logLevel) {
+        public static void AppendText(this RichTextBox RichTextBox, string text, DeEnumLogLevel logLevel) {
             var color = LogLevelColor.GetColor(RichTextBox.ForeColor, logLevel);
             AppendText(RichTextBox, text, color);
         }

@@ -64,9 +64,9 @@ namespace LanriTo
             {
                 if (destinationType == typeof(string))
                 {
-                    // Casts directly, so the value must be a string array; a null array joins to
-                    // an empty string.
-                    string[] strings = (string[])value;
+                    // Casts directly, so the value must be a string array; a null array gives an
+                    // empty string.
+                    string[] strings = (string[])value ?? new string[0];
                     // Joins with Environment.NewLine so the text splits back into the same items
                     // in ConvertFrom.
                     return String.Join(Environment.NewLine, strings);
@@ -79,4 +79,7 @@ namespace LanriTo
 
     }
 
+    public class StringArrayConverter : ExceptionsTypeConverters.StringArrayConverter
+    {
+    }
 }

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Text.RegularExpressions;
 using System.Threading;
 using EnvDTE;
+using LanriTo.RADStudio;
 
 namespace LanriTo
 {
@@ -81,7 +82,7 @@ namespace LanriTo
                 dte = CreateDteInstance(_path);
             }
 
-            IntPtr MainWindowHandle = new IntPtr(dte.Application.MainWindow.HWnd);
+            IntPtr MainWindowHandle = dte.Application.MainWindow.HWnd;
 
             dte.Application.MainWindow.Activate();
             // The all-zero GUID asks OpenFile for the default view. The cast yields null if the

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing.Design;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
@@ -75,6 +76,26 @@ namespace LanriTo.RADStudio {
         public override string ToString()
         {
             return DisplayName;
+        }
+
+        /// <summary>
+        /// Opens the source file at the line: a custom editor is started with the quoted file path
+        /// and the line as its arguments, the system default opens the file, a Visual Studio
+        /// version gets it through its DTE.
+        /// </summary>
+        public virtual void Run(string sourcePath, int line)
+        {
+            if (EditorType == EditorType.Custom)
+                Process.Start(DisplayName, string.Format("\"{0}\" {1}", sourcePath, line));
+            else if (EditorType == EditorType.SystemDefault)
+                Process.Start(sourcePath);
+            else
+            {
+                EnvDTE.DTE dte = (EnvDTE.DTE)Activator.CreateInstance(Type.GetTypeFromProgID(GetDteVersion(), true));
+                dte.MainWindow.Visible = true;
+                dte.UserControl = true;
+                ((EnvDTE.TextSelection)dte.ItemOperations.OpenFile(sourcePath).Document.Selection).GotoLine(line, true);
+            }
         }
 
         /// <summary>

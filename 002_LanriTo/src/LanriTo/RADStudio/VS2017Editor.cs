@@ -58,5 +58,10 @@ namespace LanriTo.RADStudio {
         {
             Process.Start(_path, sourcePath);
         }
+
+        public override void Run(string sourcePath, int line)
+        {
+            new LanriTo.VS2017Editor(_path).ShowSourceCode(_path, sourcePath, line);
+        }
     }
 }

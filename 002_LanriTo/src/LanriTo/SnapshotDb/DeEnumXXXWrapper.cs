@@ -4,6 +4,10 @@ using System.Collections.Generic;
 
 namespace LanriTo.SnapshotDb
 {
+  public delegate void DeEnumXXXCloseCallback<TEnum>(TEnum e);
+  public delegate void DeEnumXXXNextCallback<TEnum, TObj>(TEnum e, out TObj obj, out uint fetched);
+  public delegate void DeEnumXXXResetCallback<TEnum>(TEnum e);
+
   /// <summary>
   /// Adapts an SDK enumerator to foreach through callbacks. It is its own enumerable, so it can be
   /// walked only once, and Reset is passed on to the SDK.

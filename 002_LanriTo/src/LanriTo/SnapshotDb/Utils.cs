@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data.SQLite;
 using System.Xml;
 using DeleakerSDK;
 
@@ -8,6 +9,36 @@ namespace LanriTo.SnapshotDb
 {
   public class Utils
   {
+    public static SQLiteConnection GetDBConnection(string dbPath)
+    {
+      SQLiteConnection connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = dbPath }.ToString());
+      connection.Open();
+      return connection;
+    }
+
+    /// <summary>
+    /// Counts the rows ClrObjectsControl lists: the snapshot's classes.
+    /// </summary>
+    public static int GetClrObjectsCount(string dbPath, long snapshotId)
+    {
+      using (SQLiteConnection connection = GetDBConnection(dbPath))
+      using (SQLiteCommand command = new SQLiteCommand("SELECT COUNT(*) FROM ClrClass WHERE Snapshot_id = @Snapshot_id", connection))
+      {
+        command.Parameters.AddWithValue("Snapshot_id", snapshotId);
+        return (int)(long)command.ExecuteScalar();
+      }
+    }
+
+    public static string GetLeakTypeSqlCondition(LeakType leakType)
+    {
+      return string.Join(" OR ", Array.ConvertAll(LeakTypeExtensions.ToObjectTypes(leakType), t => "type = " + (int)t));
+    }
+
+    public static DateTime DateTimeFromUnixTimestampSeconds(long seconds)
+    {
+      return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(seconds);
+    }
+
 		#region Serialization/Deserialization
 
 		/// <summary>

@@ -32,8 +32,6 @@ namespace LanriTo.UI
 			System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
 			System.Windows.Forms.ToolStripSeparator toolStripSeparator12;
 			System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
-			System.ComponentModel.ComponentResourceManager resources =
-				new System.ComponentModel.ComponentResourceManager(typeof(AllocationsControl));
 			this.listViewAllocations = new System.Windows.Forms.ListView();
 			this.columnHeaderSourceFile = new System.Windows.Forms.ColumnHeader();
 			this.columnHeaderValue = new System.Windows.Forms.ColumnHeader();
@@ -357,7 +355,6 @@ namespace LanriTo.UI
 			// 
 			this.buttonExport.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.menuItemExportToXml});
-			this.buttonExport.Image = ((System.Drawing.Image)(resources.GetObject("buttonExport.Image")));
 			this.buttonExport.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this.buttonExport.Name = "buttonExport";
 			this.buttonExport.Size = new System.Drawing.Size(69, 20);
@@ -373,7 +370,6 @@ namespace LanriTo.UI
 			// 
 			// buttonSelectColumns
 			// 
-			this.buttonSelectColumns.Image = ((System.Drawing.Image)(resources.GetObject("buttonSelectColumns.Image")));
 			this.buttonSelectColumns.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this.buttonSelectColumns.Name = "buttonSelectColumns";
 			this.buttonSelectColumns.Size = new System.Drawing.Size(84, 20);
@@ -405,7 +401,6 @@ namespace LanriTo.UI
             this.menuItemFiltersHideKnownLeaks,
             this.toolStripMenuItem3,
             this.menuItemViewExceptionsSettings});
-			this.buttonFilters.Image = ((System.Drawing.Image)(resources.GetObject("buttonFilters.Image")));
 			this.buttonFilters.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this.buttonFilters.Name = "buttonFilters";
 			this.buttonFilters.Size = new System.Drawing.Size(67, 22);

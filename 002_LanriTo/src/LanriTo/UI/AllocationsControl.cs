@@ -239,8 +239,9 @@ namespace LanriTo.UI
 		}
 
 		/// <summary>
-		/// This only updates checkmarks. The click handlers write the negated value to the host,
-		/// and the checkmark changes only when this event comes back.
+		/// This updates checkmarks, and the rows when an exception setting changes. The click
+		/// handlers write the negated value to the host, and the checkmark changes only when this
+		/// event comes back.
 		/// </summary>
 		private void Host_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
@@ -267,6 +268,10 @@ namespace LanriTo.UI
 			}
 			else if(e.PropertyName == "ExcludedModules")
 				{ UpdateMenuItemAllocationAddToExceptionList(); }
+
+			if(_snapshot != null && Array.IndexOf(new string[] { "IgnoreLeaksWithNoSourceFile", "EnableExcludedModules",
+				"SkipFunctionsToSkip", "ExcludedModules", "ExcludedModuleDirs", "FunctionsToSkip" }, e.PropertyName) >= 0)
+				{ UpdateAllocationView(_snapshot); }
 		}
 
 		#region Controls Availability Management
@@ -593,6 +598,7 @@ namespace LanriTo.UI
 					if(displayIndex == listViewAllocations.Columns.Count)
 						displayIndex = 0;
 					_sortColumn = listViewAllocations.GetColumnByDisplayIndex(displayIndex);
+					_columnsInfo.SortColumn = _sortColumn;
 				}
 				listViewAllocations.Columns.Remove(menuItem.Column);
 			}
@@ -625,7 +631,7 @@ namespace LanriTo.UI
 
 			using(DeEnumXXXWrapper<IDeEnumAllocationGroups, IDeAllocationGroup> enumerator =
 				new DeEnumXXXWrapper<IDeEnumAllocationGroups, IDeAllocationGroup>(
-					_snapshot.AllocationGroupCollection.Enum(_filter, GetSortMode(), _sortOrder,
+					_snapshot.AllocationGroupCollection.Enum(_filter, GetSortMode(), (DeSortOrder)_sortOrder,
 						true, startIndex, count),
 					(IDeEnumAllocationGroups x) => x.Close(),
 					(IDeEnumAllocationGroups groupEnum, out IDeAllocationGroup obj, out uint fetched) =>
@@ -1062,7 +1068,7 @@ namespace LanriTo.UI
 
 			// The export uses the current filter and sort, so the file lists rows in the same
 			// order and selection as the view.
-			SnapshotDb.Utils.ExportToXml(data.Snapshot, data.TargetPath, GetSortMode(), _filter, _sortOrder, _deleakerControl.Host);
+			SnapshotDb.Utils.ExportToXml(data.Snapshot, data.TargetPath, GetSortMode(), _filter, (DeSortOrder)_sortOrder, _deleakerControl.Host);
 		}
 
 		internal int IAllocationsList_get_Count()

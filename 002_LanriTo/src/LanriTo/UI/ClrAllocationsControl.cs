@@ -34,6 +34,7 @@ namespace LanriTo.UI {
                 /// </summary>
                 public void Initialize (DeleakerControl deleakerControl) {
                         _deleakerControl = deleakerControl;
+                        clrClassesControl.Initialize (deleakerControl);
 
                         // Replaces the image the designer loaded from the form resources, so the
                         // runtime image always comes from Resources.
@@ -133,6 +134,16 @@ namespace LanriTo.UI {
                 }
 
                 /// <summary>
+                /// Shows the classes of the picked snapshot, or nothing for null. Refilling the class
+                /// list selects its first class, which refills the other two views.
+                /// </summary>
+                internal void UpdateView (LanriTo.SnapshotDb.Snapshot snapshot) {
+                        clrShadowStackListView.Snapshot = snapshot;
+                        clrClassObjectsListView.Update (null, null);
+                        clrClassesControl.UpdateView (snapshot);
+                }
+
+                /// <summary>
                 /// Makes the clicked button the active one among the buttons on its own strip.
                 /// b.Owner limits the change to that strip, so the three views switch
                 /// independently. Only the clicked button's panel stays visible and every sibling
@@ -215,7 +226,6 @@ namespace LanriTo.UI {
                 /// partly replaced or discarded by Initialize at run time.
                 /// </summary>
                 void InitializeComponent () {
-                            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ClrAllocationsControl));
                             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
                             this.splitContainer2 = new System.Windows.Forms.SplitContainer();
                             this.tableLayoutPanelClrClasses = new System.Windows.Forms.TableLayoutPanel();
@@ -230,13 +240,13 @@ namespace LanriTo.UI {
                             this.tabControlClrObject = new System.Windows.Forms.TabControl();
                             this.tabPageShadowStack = new System.Windows.Forms.TabPage();
                             this.panelShadowStack = new System.Windows.Forms.Panel();
-                            this.toolStripExClrClasses = new LanriTo.ToolStripEx();
+                            this.toolStripExClrClasses = new ToolStripEx();
                             this.buttonClrClasses = new System.Windows.Forms.ToolStripButton();
                             this.clrClassesControl = new LanriTo.UI.ClrClassesControl();
-                            this.toolStripClrObjects = new LanriTo.ToolStripEx();
+                            this.toolStripClrObjects = new ToolStripEx();
                             this.buttonClrObjects = new System.Windows.Forms.ToolStripButton();
                             this.clrClassObjectsListView = new LanriTo.UI.ClrClassObjectsListView();
-                            this.toolStripClrObject = new LanriTo.ToolStripEx();
+                            this.toolStripClrObject = new ToolStripEx();
                             this.buttonShadowStack = new System.Windows.Forms.ToolStripButton();
                             this.clrShadowStackListView = new LanriTo.UI.ClrShadowStackListView();
                             this.splitContainer1.Panel1.SuspendLayout();
@@ -464,7 +474,6 @@ namespace LanriTo.UI {
                             // 
                             // buttonClrClasses
                             // 
-                            this.buttonClrClasses.Image = ((System.Drawing.Image)(resources.GetObject("buttonClrClasses.Image")));
                             // Magenta pixels in the button images are drawn as transparent.
                             this.buttonClrClasses.ImageTransparentColor = System.Drawing.Color.Magenta;
                             this.buttonClrClasses.Name = "buttonClrClasses";
@@ -492,7 +501,6 @@ namespace LanriTo.UI {
                             // 
                             // buttonClrObjects
                             // 
-                            this.buttonClrObjects.Image = ((System.Drawing.Image)(resources.GetObject("buttonClrObjects.Image")));
                             this.buttonClrObjects.ImageTransparentColor = System.Drawing.Color.Magenta;
                             this.buttonClrObjects.Name = "buttonClrObjects";
                             this.buttonClrObjects.Size = new System.Drawing.Size(67, 22);
@@ -527,7 +535,6 @@ namespace LanriTo.UI {
                             // 
                             // buttonShadowStack
                             // 
-                            this.buttonShadowStack.Image = ((System.Drawing.Image)(resources.GetObject("buttonShadowStack.Image")));
                             this.buttonShadowStack.ImageTransparentColor = System.Drawing.Color.Magenta;
                             this.buttonShadowStack.Name = "buttonShadowStack";
                             this.buttonShadowStack.Size = new System.Drawing.Size(100, 22);

@@ -11,7 +11,7 @@ namespace LanriTo.UI {
     }
 
     private void InitializeComponent() {
-      this.listViewObjects = new System.Windows.Forms.ListView();
+      this.listViewObjects = new ClrClassesListView();
       this.columnHeaderClassName = new System.Windows.Forms.ColumnHeader();
       this.columnHeaderCount = new System.Windows.Forms.ColumnHeader();
       this.columnHeaderTotalSize = new System.Windows.Forms.ColumnHeader();
@@ -69,7 +69,7 @@ namespace LanriTo.UI {
 
   #endregion
 
-    private System.Windows.Forms.ListView listViewObjects;
+    internal ClrClassesListView listViewObjects;
     internal System.Windows.Forms.ColumnHeader columnHeaderClassName;
     internal System.Windows.Forms.ColumnHeader columnHeaderTotalSize;
     internal System.Windows.Forms.ColumnHeader columnHeaderCount;

@@ -83,10 +83,10 @@ namespace LanriTo.UI {
         return;
       }
 
-      using ( ClrClassReader reader = new ClrClassReader( _snapshot.SnapshotDbPath, _snapshot.Id, GetSortMode(), _sortOrder ) ) {
+      using ( ClrClassReader reader = new ClrClassReader( _snapshot.SnapshotDbPath, _snapshot.Id, "", GetSortMode(), _sortOrder ) ) {
         _itemCache = new List<ClrClassItem>();
         foreach ( ClrClass item in reader ) {
-          _itemCache.Add( new ClrClassItem( _deleakerControl.Host.IsRegistered(), this, listViewObjects, item ) );
+          _itemCache.Add( new ClrClassItem( _deleakerControl.Host.GetLicenseInformation()?._registered == true, this, listViewObjects, item ) );
         }
       }
 
@@ -170,7 +170,7 @@ namespace LanriTo.UI {
           _deleakerControl.Host.Log( String.Format( "Item index = {0} still is not in the cache: start = {1}, count = {2}", e.ItemIndex, _cacheStartIndex, _itemCache.Count ) );
           // RetrieveVirtualItem must always set e.Item, so a placeholder row with id -1 stands in
           // when the refill still misses the index.
-          item = new ClrClassItem( _deleakerControl.Host.IsRegistered(), this, listViewObjects, new ClrClass( -1, "<Unknown>", 0, 0, 0 ) );
+          item = new ClrClassItem( _deleakerControl.Host.GetLicenseInformation()?._registered == true, this, listViewObjects, new ClrClass( -1, "<Unknown>", 0, 0, 0 ) );
         }
       }
 
@@ -206,6 +206,7 @@ namespace LanriTo.UI {
     private DeleakerControl _deleakerControl;
 
     private Snapshot _snapshot;
+    internal Snapshot Snapshot { get { return _snapshot; } }
 
     private SortOrder _sortOrder = SortOrder.Descending;
     private ColumnHeader _sortColumn;

@@ -7,21 +7,21 @@ namespace LanriTo.UI
     /// </summary>
     class ClrObjectsControlComWrapper : IClrObjectsControl, IClrObjectsList
     {
-        private ClrClassesListView _clrClassesListView;
+        private ClrObjectsControl _clrObjectsControl;
 
-        internal ClrObjectsControlComWrapper(ClrClassesListView clrClassesListView)
+        internal ClrObjectsControlComWrapper(ClrObjectsControl clrObjectsControl)
         {
-            _clrClassesListView = clrClassesListView;
+            _clrObjectsControl = clrObjectsControl;
         }
 
         public int get_Count()
         {
-            return _clrClassesListView.IClrObjectsList_get_Count();
+            return _clrObjectsControl.IClrObjectsList_get_Count();
         }
 
         public IClrObjectListItem get_Item(int index)
         {
-            return _clrClassesListView.IClrObjectsList_get_Item(index);
+            return _clrObjectsControl.IClrObjectsList_get_Item(index);
         }
 
         public IClrObjectsList get_ClrObjectsList()

@@ -34,7 +34,6 @@ namespace LanriTo.UI
         {
             System.Windows.Forms.TableLayoutPanel tableLayoutPanel;
             System.Windows.Forms.Panel panel;
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LogControl));
             this.menu = new System.Windows.Forms.ToolStrip();
             this.buttonAllMessages = new System.Windows.Forms.ToolStripButton();
             this.buttonWarnings = new System.Windows.Forms.ToolStripButton();
@@ -93,7 +92,6 @@ namespace LanriTo.UI
             // 
             // buttonAllMessages
             // 
-            this.buttonAllMessages.Image = (System.Drawing.Image)(resources.GetObject("buttonAllMessages.Image"));
             this.buttonAllMessages.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonAllMessages.Name = "buttonAllMessages";
             this.buttonAllMessages.Size = new System.Drawing.Size(95, 20);
@@ -102,7 +100,6 @@ namespace LanriTo.UI
             // 
             // buttonWarnings
             // 
-            this.buttonWarnings.Image = (System.Drawing.Image)(resources.GetObject("buttonWarnings.Image"));
             this.buttonWarnings.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonWarnings.Name = "buttonWarnings";
             this.buttonWarnings.Size = new System.Drawing.Size(77, 20);
@@ -111,7 +108,6 @@ namespace LanriTo.UI
             // 
             // buttonErrors
             // 
-            this.buttonErrors.Image = (System.Drawing.Image)(resources.GetObject("buttonErrors.Image"));
             this.buttonErrors.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonErrors.Name = "buttonErrors";
             this.buttonErrors.Size = new System.Drawing.Size(57, 20);
@@ -125,7 +121,6 @@ namespace LanriTo.UI
             // 
             // buttonCopyAll
             // 
-            this.buttonCopyAll.Image = (System.Drawing.Image)(resources.GetObject("buttonCopyAll.Image"));
             this.buttonCopyAll.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonCopyAll.Name = "buttonCopyAll";
             this.buttonCopyAll.Size = new System.Drawing.Size(72, 20);
@@ -134,7 +129,6 @@ namespace LanriTo.UI
             // 
             // buttonSave
             // 
-            this.buttonSave.Image = (System.Drawing.Image)(resources.GetObject("buttonSave.Image"));
             this.buttonSave.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonSave.Name = "buttonSave";
             this.buttonSave.Size = new System.Drawing.Size(60, 20);
@@ -148,7 +142,6 @@ namespace LanriTo.UI
             // 
             // buttonClear
             // 
-            this.buttonClear.Image = (System.Drawing.Image)(resources.GetObject("buttonClear.Image"));
             this.buttonClear.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonClear.Name = "buttonClear";
             this.buttonClear.Size = new System.Drawing.Size(54, 20);
@@ -176,7 +169,6 @@ namespace LanriTo.UI
             this.richTextBoxErrors.ReadOnly = true;
             this.richTextBoxErrors.Size = new System.Drawing.Size(762, 395);
             this.richTextBoxErrors.TabIndex = 2;
-            this.richTextBoxErrors.Text = Resources.String1;
             // 
             // richTextBoxWarnings
             // 
@@ -187,7 +179,6 @@ namespace LanriTo.UI
             this.richTextBoxWarnings.ReadOnly = true;
             this.richTextBoxWarnings.Size = new System.Drawing.Size(762, 395);
             this.richTextBoxWarnings.TabIndex = 1;
-            this.richTextBoxWarnings.Text = Resources.String1;
             // 
             // richTextBoxAllMessages
             // 
@@ -198,7 +189,6 @@ namespace LanriTo.UI
             this.richTextBoxAllMessages.ReadOnly = true;
             this.richTextBoxAllMessages.Size = new System.Drawing.Size(762, 395);
             this.richTextBoxAllMessages.TabIndex = 0;
-            this.richTextBoxAllMessages.Text = Resources.String1;
             // 
             // LogControl
             // 

@@ -18,7 +18,6 @@ namespace LanriTo.UI
             this.components = new System.ComponentModel.Container();
             System.Windows.Forms.ToolStripSeparator toolStripSeparator10;
             System.Windows.Forms.ToolStripSeparator toolStripSeparator11;
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(StackControl));
             this.contextMenuStack = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.menuItemStackShowSourceCode = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemStackCopy = new System.Windows.Forms.ToolStripMenuItem();
@@ -210,7 +209,6 @@ namespace LanriTo.UI
             // 
             // buttonGoToSourceCode
             // 
-            this.buttonGoToSourceCode.Image = ((System.Drawing.Image)(resources.GetObject("buttonGoToSourceCode.Image")));
             this.buttonGoToSourceCode.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonGoToSourceCode.Name = "buttonGoToSourceCode";
             this.buttonGoToSourceCode.Size = new System.Drawing.Size(126, 20);
@@ -225,7 +223,6 @@ namespace LanriTo.UI
             // 
             // buttonCopySelectedStackEntries
             // 
-            this.buttonCopySelectedStackEntries.Image = ((System.Drawing.Image)(resources.GetObject("buttonCopySelectedStackEntries.Image")));
             this.buttonCopySelectedStackEntries.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonCopySelectedStackEntries.Name = "buttonCopySelectedStackEntries";
             this.buttonCopySelectedStackEntries.Size = new System.Drawing.Size(55, 20);
@@ -235,7 +232,6 @@ namespace LanriTo.UI
             // 
             // buttonCopyStack
             // 
-            this.buttonCopyStack.Image = ((System.Drawing.Image)(resources.GetObject("buttonCopyStack.Image")));
             this.buttonCopyStack.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.buttonCopyStack.Name = "buttonCopyStack";
             this.buttonCopyStack.Size = new System.Drawing.Size(72, 20);

@@ -1,0 +1,7 @@
+namespace LanriTo.UI
+{
+    public interface IListViewItemWithModuleName
+    {
+        string GetModuleName();
+    }
+}

@@ -1,0 +1,8 @@
+namespace LanriTo
+{
+    public enum InvokeType
+    {
+        Synchronous,
+        Asynchronous
+    }
+}

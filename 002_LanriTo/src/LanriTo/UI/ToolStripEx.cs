@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace LanriTo.UI
+{
+    public class ToolStripEx : ToolStrip
+    {
+    }
+}
