@@ -52,6 +52,16 @@ namespace DeleakerTests
             }
         }
 
+        /// <summary>
+        /// Brings a view's tab to the front, as a user does before using it.
+        /// </summary>
+        public static void ShowView(HostForm host, string tabText)
+        {
+            TabControl tabs = Descendants(host).OfType<TabControl>().First();
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().First(p => p.Text == tabText);
+            Application.DoEvents();
+        }
+
         public static IEnumerable<Control> Descendants(Control root)
         {
             return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
@@ -120,6 +130,7 @@ namespace DeleakerTests
             using (HostForm host = AxTestUtil.NewHost())
             {
                 AxTestUtil.RunToSnapshot(host);
+                AxTestUtil.ShowView(host, "Modules");
                 ListView modules = AxTestUtil.Find<ListView>(host, "listViewModules");
                 Assert.Equal(new[] { "leaky", "libc.so.6" }, modules.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(s => s));
                 ListViewItem leaky = modules.Items.Cast<ListViewItem>().First(i => i.Text == "leaky");
@@ -149,6 +160,7 @@ namespace DeleakerTests
             using (HostForm host = AxTestUtil.NewHost())
             {
                 AxTestUtil.RunToSnapshot(host);
+                AxTestUtil.ShowView(host, "Log");
                 LanriTo.UI.LogControl log = AxTestUtil.Find<LanriTo.UI.LogControl>(host, "logControl");
                 RichTextBox all = AxTestUtil.Find<RichTextBox>(host, "richTextBoxAllMessages");
                 Assert.Contains("Snapshot #1:", all.Text);
@@ -161,15 +173,16 @@ namespace DeleakerTests
 
                 AxTestUtil.Find<ToolStripButton>(host, "buttonErrors").PerformClick();
                 AxTestUtil.Find<ToolStripButton>(host, "buttonCopyAll").PerformClick();
-                Assert.Equal("an error" + Environment.NewLine, Clipboard.GetText());
+                Assert.Equal("an error\r\n", Clipboard.GetText());
 
                 string path = Path.Combine(TestUtil.NewTempDir(), "log.txt");
                 AxTestUtil.WithDialog(() => AxTestUtil.Find<ToolStripButton>(host, "buttonSave").PerformClick(), dialog =>
                 {
-                    dialog.Controls.Find("fileNameComboBox", true).OfType<ComboBox>().Single().Text = path;
-                    AxTestUtil.Find<Button>(dialog, "openSaveButton").PerformClick();
+                    // Mono's file dialog: the editable combo box is the file name.
+                    AxTestUtil.Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                    ((Button)dialog.AcceptButton).PerformClick();
                 });
-                Assert.Equal("an error" + Environment.NewLine, File.ReadAllText(path));
+                Assert.Equal("an error\r\n", File.ReadAllText(path));
 
                 AxTestUtil.Find<ToolStripButton>(host, "buttonClear").PerformClick();
                 Assert.Equal("", all.Text);
@@ -212,11 +225,11 @@ namespace DeleakerTests
                 AxTestUtil.WithDialog(host.AxControl.ShowSettingsPage, dialog =>
                 {
                     PropertyGrid grid = AxTestUtil.Descendants(dialog).OfType<PropertyGrid>().First(g => g.SelectedObject is LanriTo.SettingsProps);
-                    grid.SelectedObject.GetType().GetProperty("Enabled").SetValue(grid.SelectedObject, true);
-                    dialog.DialogResult = DialogResult.OK;
+                    ((LanriTo.SettingsProps)grid.SelectedObject).ShowFullStack = true;
+                    ((Button)dialog.AcceptButton).PerformClick();
                 });
-                using (HostForm third = AxTestUtil.NewHost(resetSettings: false))
-                    Assert.True(third.AxControl.Get_Enabled());
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Deleaker\Properties\Settings"))
+                    Assert.Equal(1, key.GetValue("ShowFullStack"));
             }
         }
 

@@ -124,7 +124,7 @@ namespace DeleakerTests
             {
                 Registry.CurrentUser.DeleteSubKeyTree(@"Software\Deleaker\Standalone", false);
             }
-            Assert.Equal(new[] { DeEnumObjectType.OBJECT_TYPE_HANDLE }, Groups(db, new SnapshotReader(db).Single().Id).Select(x => x.Type));
+            Assert.Equal(DeEnumObjectType.OBJECT_TYPE_HANDLE, Groups(db, new SnapshotReader(db).Single().Id).Single().Type);
         }
     }
 }

@@ -8,9 +8,14 @@ using Xunit;
 
 namespace DeleakerTests
 {
+    [CollectionDefinition("FLS", DisableParallelization = true)]
+    public class FlsCollection { }
+
     /// <summary>
     /// The floating licence path, with the refusing licence server client of stubs/FlsClient.
+    /// It sets DELEAKER_FLS_CLIENT for the whole process, so it runs alone.
     /// </summary>
+    [Collection("FLS")]
     public class FlsTests : IDisposable
     {
         static readonly string Client = Path.Combine(TestUtil.TestsDir, "DeleakerFlsClient.exe");
@@ -41,7 +46,13 @@ namespace DeleakerTests
 
         static int ClientCount()
         {
-            return Directory.GetDirectories("/proc").Count(d => { try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains("DeleakerFlsClient.exe"); } catch (Exception) { return false; } });
+            // Clients started by this process: /proc/<pid>/stat names the parent fourth.
+            var self = Process.GetCurrentProcess().Id.ToString();
+            return Directory.GetDirectories("/proc").Count(d =>
+            {
+                try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains("DeleakerFlsClient.exe") && File.ReadAllText(Path.Combine(d, "stat")).Split(')')[1].Split(' ')[2] == self; }
+                catch (Exception) { return false; }
+            });
         }
 
         [Fact]

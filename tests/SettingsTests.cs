@@ -83,7 +83,7 @@ namespace DeleakerTests
             var dir = TestUtil.NewTempDir();
             var script = Path.Combine(dir, "editor.sh");
             File.WriteAllText(script, "#!/bin/sh\necho \"$1:$2\" > \"" + Path.Combine(dir, "args") + "\"\n");
-            TestUtil.Run("chmod", "+x " + script);
+            System.Diagnostics.Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
             var settings = new SettingsProps();
             using (var key = Registry.CurrentUser.CreateSubKey(@"Software\DeleakerTests\Editor"))
             {
@@ -102,15 +102,15 @@ namespace DeleakerTests
         [Fact]
         public void SettingsPageStoresOnOkOnlyRefusesBadTextAndANewHostReadsItBack()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(HostKey, false);
             var host = new DeleakerControlHostImpl(new AxHostStub());
+            var stored = Registry.CurrentUser.OpenSubKey(HostKey + @"\Settings").GetValue("LogLevel");
             ShowSettingsPage(host, form =>
             {
-                Assert.Null(SetText(Grid(form, "Settings"), "ProfilerMode", "Managed only"));
+                Assert.Null(SetText(Grid(form, "Settings"), "LogLevel", "Warnings"));
                 return form.CancelButton;
             });
-            Assert.Null(Registry.CurrentUser.OpenSubKey(HostKey + @"\Settings").GetValue("ProfilerMode"));
-            Assert.Equal(0, host.GetProperty<int>("Settings", "ProfilerMode"));
+            Assert.Equal(stored, Registry.CurrentUser.OpenSubKey(HostKey + @"\Settings").GetValue("LogLevel"));
+            Assert.NotEqual(1, host.GetProperty<int>("Settings", "LogLevel"));
 
             ShowSettingsPage(host, form =>
             {

@@ -244,12 +244,18 @@ namespace LanriTo
 		[Browsable(false)]
 		public bool Enabled
 		{
-			get { return true; }
+			get { return _Enabled; }
 
 			set
 			{
+				if (_Enabled != value)
+				{
+					_Enabled = value;
+					NotifyPropertyChanged("Enabled");
+				}
 			}
 		}
+		bool _Enabled = true;
 
 
 		[Category("General Settings")]

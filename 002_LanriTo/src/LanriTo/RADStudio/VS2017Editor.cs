@@ -23,6 +23,9 @@ namespace LanriTo.RADStudio {
         public static List<VS2017Editor> GetEditors()
         {
             List<VS2017Editor> editors = new List<VS2017Editor>();
+            // Without Windows there is no setup server, and asking Mono for a COM object aborts it.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return editors;
             try
             {
                 Type setupType = Type.GetTypeFromCLSID(new Guid("177F0C4A-1CD3-4DE7-A32C-71DBBB9FA36D"));

@@ -151,9 +151,6 @@ namespace LanriTo.UI
 			#endregion
 
 
-			// this may happen only if user has resized the control when it was invisible
-			listViewAllocations.Columns[listViewAllocations.Columns.Count - 1].Width = -2;
-
 			#region init images
 			buttonFilters.Image = Resources.FiltersImage;
 			buttonExport.Image = Resources.ExportImage;
@@ -403,6 +400,8 @@ namespace LanriTo.UI
 				filter.put_IgnoreLeaksWithNoSourceFile(_deleakerControl.Host.GetProperty<bool>(
 					"Exceptions", "IgnoreLeaksWithNoSourceFile"));
 
+				// The filter skips the engine's list of known leaks, so it is given the current one.
+				Api.DeleakerSDK_SetExcludedFunctions(_deleakerControl.Host.GetProperty<string[]>("Exceptions", "FunctionsToSkip"));
 				filter.put_SkipExcludedFunctions(_deleakerControl.Host.GetProperty<bool>(
 					"Exceptions", "SkipFunctionsToSkip"));
 

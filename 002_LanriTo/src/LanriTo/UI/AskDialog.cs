@@ -10,7 +10,6 @@ namespace DeleakerSLG
     public class AskDialog : Form
     {
         public CheckBox checkBoxDontAskMeAgain = new CheckBox();
-        protected FlowLayoutPanel panelButtons = new FlowLayoutPanel();
 
         public AskDialog(string question, params DialogResult[] answers)
         {
@@ -32,20 +31,21 @@ namespace DeleakerSLG
             this.checkBoxDontAskMeAgain.Dock = DockStyle.Bottom;
             this.checkBoxDontAskMeAgain.Padding = new Padding(8, 0, 0, 0);
 
-            this.panelButtons.Dock = DockStyle.Bottom;
-            this.panelButtons.FlowDirection = FlowDirection.RightToLeft;
-            this.panelButtons.Height = 36;
+            FlowLayoutPanel panelButtons = new FlowLayoutPanel();
+            panelButtons.Dock = DockStyle.Bottom;
+            panelButtons.FlowDirection = FlowDirection.RightToLeft;
+            panelButtons.Height = 36;
             for (int i = answers.Length - 1; i >= 0; i--)
             {
                 Button button = new Button();
                 button.Text = answers[i].ToString();
                 button.DialogResult = answers[i];
-                this.panelButtons.Controls.Add(button);
+                panelButtons.Controls.Add(button);
             }
 
             this.Controls.Add(labelQuestion);
             this.Controls.Add(this.checkBoxDontAskMeAgain);
-            this.Controls.Add(this.panelButtons);
+            this.Controls.Add(panelButtons);
         }
     }
 }

@@ -20,9 +20,6 @@ namespace LanriTo.UI {
     public void Initialize( DeleakerControl DeleakerControl ) {
       _deleakerControl = DeleakerControl;
 
-      // Width -2 makes the last column fill the remaining width of the list.
-      listViewObjects.Columns[listViewObjects.Columns.Count - 1].Width = -2;
-
       // Initialize the label displayed when no .Net objects are present
       _labelNoLeaks.AutoSize = true;
       _labelNoLeaks.Text = "No .Net objects found";
