@@ -90,7 +90,8 @@ namespace DeleakerTests
         }
 
         /// <summary>
-        /// Runs show, which opens a modal dialog, and hands the dialog to onDialog, which closes it.
+        /// Runs show, which opens a modal dialog, and hands the dialog to onDialog, which closes it
+        /// (or it is closed after onDialog).
         /// </summary>
         public static void WithDialog(Action show, Action<Form> onDialog)
         {
@@ -101,7 +102,16 @@ namespace DeleakerTests
                 if (dialog == null)
                     return;
                 timer.Dispose();
-                onDialog(dialog);
+                try
+                {
+                    onDialog(dialog);
+                }
+                finally
+                {
+                    // A failed check must not leave the dialog open for the next test.
+                    if (dialog.Visible)
+                        dialog.Close();
+                }
             };
             timer.Start();
             show();
@@ -149,7 +159,7 @@ namespace DeleakerTests
 
                 string information = null;
                 AxTestUtil.WithDialog(() => AxTestUtil.Find<ToolStripMenuItem>(host, "menuItemModuleSymbolLoadInformation").PerformClick(),
-                    dialog => { information = dialog.Controls.OfType<TextBox>().Single().Text; dialog.Close(); });
+                    dialog => information = dialog.Controls.OfType<TextBox>().Single().Text);
                 Assert.StartsWith("Symbols come from", information);
             }
         }

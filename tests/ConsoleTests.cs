@@ -5,6 +5,7 @@ using Xunit;
 
 namespace DeleakerTests
 {
+    [Collection("Registry")]
     public class ConsoleTests
     {
         [Fact]

@@ -149,8 +149,8 @@ namespace DeleakerTests
                 Assert.Equal(9, Rows(host)[0].Split('\t').Length);
                 columns.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Value").PerformClick();
                 Assert.Equal(1, list.Columns.Cast<ColumnHeader>().Single(c => c.Text == "Value").DisplayIndex);
-                // Dragging Size (display index 5 once Process Id is hidden) to the front.
-                Raise(list, "OnColumnReordered", new ColumnReorderedEventArgs(5, 0, list.Columns[6]));
+                // Dragging Size (display index 6) to the front.
+                Raise(list, "OnColumnReordered", new ColumnReorderedEventArgs(6, 0, list.Columns.Cast<ColumnHeader>().Single(c => c.Text == "Size")));
             }
             using (HostForm host = AxTestUtil.NewHost(resetSettings: false))
             {
@@ -173,10 +173,13 @@ namespace DeleakerTests
                 Assert.Equal(string.Join("\r\n", Rows(host)) + "\r\n", Clipboard.GetText());
 
                 string path = Path.Combine(TestUtil.NewTempDir(), "leaks.xml");
+                // Mono's file dialog: its file name box and Save button.
+                object save = Field(Find<LanriTo.UI.AllocationsControl>(host, "allocationsControl"), "saveFileDialogExportToXml");
+                Func<string, object> part = name => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(save);
                 AxTestUtil.WithDialog(() => Click(host, "menuItemExportToXml"), dialog =>
                 {
-                    dialog.Controls.Find("fileNameComboBox", true).OfType<ComboBox>().Single().Text = path;
-                    AxTestUtil.Find<Button>(dialog, "openSaveButton").PerformClick();
+                    ((ComboBox)part("fileNameComboBox")).Text = path;
+                    ((Button)part("openSaveButton")).PerformClick();
                 });
                 XElement snapshot = XDocument.Load(path).Root.Element("Snapshot");
                 Assert.Equal("Snapshot #1", (string)snapshot.Attribute("Name"));

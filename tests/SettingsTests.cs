@@ -14,6 +14,8 @@ using Xunit;
 
 namespace DeleakerTests
 {
+    // Shares the host's registry keys and the options dialog with the AxHost tests.
+    [Collection("AxHost")]
     public class SettingsTests
     {
         const string HostKey = @"Software\Deleaker\Properties";

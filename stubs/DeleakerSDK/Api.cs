@@ -1,7 +1,6 @@
 // Stand-in for DeleakerSDK.Api, the entry points of the native Deleaker engine (see README, "The engine stand-in").
 // The snapshot-reading entry points are in Api.Reading.cs.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 

@@ -78,7 +78,6 @@ namespace DeleakerSDK
                 Pid = 0;
                 _eventsPath = Path.Combine(Path.GetTempPath(), "deleaker_events_" + Guid.NewGuid().ToString("N") + ".txt");
                 _eventsRead = 0;
-                File.WriteAllText(_eventsPath, "");
                 info.EnvironmentVariables["DELEAKER_EVENTS"] = _eventsPath;
             }
 
@@ -144,7 +143,7 @@ namespace DeleakerSDK
         {
             lock (Lock)
             {
-                if (_eventsPath == null)
+                if (_eventsPath == null || !File.Exists(_eventsPath))
                     return;
                 byte[] bytes;
                 using (var stream = new FileStream(_eventsPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
