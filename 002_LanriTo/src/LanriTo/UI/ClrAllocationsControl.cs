@@ -20,6 +20,10 @@ namespace LanriTo.UI {
                         get { return clrClassesControl.ClrClassesListView; }
                 }
 
+                internal ClrClassesControl ClrClassesControl {
+                        get { return clrClassesControl; }
+                }
+
                 public ClrAllocationsControl () {
                         InitializeComponent ();
                 }

@@ -13,7 +13,7 @@ namespace LanriTo
     /// The hub of the UI: the snapshots of the host's database above the Leaks, .NET Objects,
     /// Modules and Log views. Picking a snapshot shows it in every view.
     /// </summary>
-    public class DeleakerControl : UserControl, IDeSnapshotMakingCallback, IInternalDeleakerControl
+    public class DeleakerControl : UserControl, IDeSnapshotMakingCallback, IInternalDeleakerControl, IDeleakerControl
     {
         private DeleakerControlHost _host;
         private bool _registrationServiceStarted;
@@ -47,11 +47,16 @@ namespace LanriTo
         {
             _host = host;
             InitializeComponent();
+            IThemeProvider themeProvider = _host.GetThemeProvider();
+            if (themeProvider != null)
+                ApplyTheme = new ApplyTheme(this, themeProvider);
 
             // The Leaks view selects into the Stack view, so it must know it before Initialize.
             allocationsControl.StackControl = stackControl;
             foreach (IHostedByDeleakerControl view in new IHostedByDeleakerControl[] { stackControl, allocationsControl, clrAllocationsControl, modulesControl, logControl })
                 view.Initialize(this);
+            if (ApplyTheme != null)
+                ApplyTheme.Apply();
 
             _host.OnMakeSnapshot += Host_OnMakeSnapshot;
             if (startRegistrationService)
@@ -115,6 +120,49 @@ namespace LanriTo
             return this;
         }
 
+        #region IDeleakerControl
+
+        public object get_Property(string page, string name)
+        {
+            return _host.GetProperty<object>(page, name);
+        }
+
+        public void put_Property(string page, string name, object value)
+        {
+            _host.SetProperty(page, name, value);
+        }
+
+        public long MakeSnapshot()
+        {
+            return _host.MakeSnapshot(null, -1, -1);
+        }
+
+        public void RemoveSnapshots()
+        {
+            IDeSnapshotDatabase database;
+            Api.DeleakerSDK_OpenSnapshotDatabase(_host.GetSnapshotDbPath(), out database);
+            foreach (Snapshot snapshot in _snapshots)
+                database.SnapshotCollection.Find(snapshot.Id).Remove();
+            UpdateSnapshotList(-1);
+        }
+
+        public bool IsSnapshotAvailable()
+        {
+            return _snapshots.Count > 0;
+        }
+
+        public IAllocationsControl get_AllocationsControl()
+        {
+            return (IAllocationsControl)allocationsControl.ComWrapper;
+        }
+
+        public IClrObjectsControl get_ClrObjectsControl()
+        {
+            return clrAllocationsControl.ClrClassesControl.ComWrapper;
+        }
+
+        #endregion
+
         /// <summary>
         /// May run on any thread; the list is refreshed on the control's thread and the new
         /// snapshot picked.
@@ -174,11 +222,7 @@ namespace LanriTo
 
         private void buttonRemoveSnapshots_Click(object sender, EventArgs e)
         {
-            IDeSnapshotDatabase database;
-            Api.DeleakerSDK_OpenSnapshotDatabase(_host.GetSnapshotDbPath(), out database);
-            foreach (Snapshot snapshot in _snapshots)
-                database.SnapshotCollection.Find(snapshot.Id).Remove();
-            UpdateSnapshotList(-1);
+            RemoveSnapshots();
         }
 
         #region IDeSnapshotMakingCallback
