@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -10,11 +11,13 @@ namespace AxHost
     /// <summary>
     /// Does an IDE's part for DeleakerAxControl: shows it, runs the program named on the command
     /// line under the engine as a debugger would, and takes a snapshot when that program ends.
-    /// What the control and the engine tell the IDE is written to the console.
+    /// What the control and the engine tell the IDE is written to the console. The IDE has a dark
+    /// theme, and answers for the options in HostProperties itself.
     /// </summary>
-    public class HostForm : Form, IDeleakerAxControlHost, IDeleakerAxControlHost2, IDeDebuggerConnectionEventListener
+    public class HostForm : Form, IDeleakerAxControlHost, IDeleakerAxControlHost2, IDeleakerAxControlHost3, IDeleakerAxControlHostTheme, IDeDebuggerConnectionEventListener
     {
         public readonly DeleakerAxControl AxControl = new DeleakerAxControl();
+        public readonly Dictionary<string, object> HostProperties = new Dictionary<string, object>();
 
         public HostForm()
         {
@@ -58,6 +61,29 @@ namespace AxHost
         public void OnDebuggingStopped()
         {
             Console.WriteLine("Debugging stopped");
+        }
+
+        public IDeleakerAxControlHostTheme GetTheme()
+        {
+            return this;
+        }
+
+        /// <summary>
+        /// HostProperties keys are "page/name"; 1 leaves the option to the control.
+        /// </summary>
+        public int GetProperty(string page, string name, out object value)
+        {
+            return HostProperties.TryGetValue(page + "/" + name, out value) ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Text, links and borders are light on dark backgrounds.
+        /// </summary>
+        public int GetColor(DeleakerAxControlHostThemeColor color)
+        {
+            string name = color.ToString();
+            bool foreground = name.EndsWith("TEXT") || name.EndsWith("FOREGROUND") || name.EndsWith("BORDER") || name == "LINK";
+            return ColorTranslator.ToOle(foreground ? Color.FromArgb(241, 241, 241) : Color.FromArgb(45, 45, 48));
         }
 
         public void OnConnectionLost()

@@ -290,6 +290,7 @@ namespace LanriTo
             this.buttonRemoveSnapshots.Text = "Remove Snapshots";
             this.buttonRemoveSnapshots.Image = Resources.RemoveSnapshot;
             this.buttonRemoveSnapshots.Click += new EventHandler(this.buttonRemoveSnapshots_Click);
+            this.toolStripSnapshots.Name = "toolStripSnapshots";
             this.toolStripSnapshots.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStripSnapshots.Items.AddRange(new ToolStripItem[] { this.buttonTakeSnapshot, new ToolStripLabel("Snapshot:"), this.comboBoxSnapshots, this.buttonRemoveSnapshots });
 
