@@ -285,15 +285,18 @@ namespace DeleakerSDK
             return 0;
         }
 
+        internal static readonly string[] DefaultIntermediateFunctions = { "malloc", "calloc", "realloc", "operator new", "operator new[]" };
+        internal static readonly string[] DefaultIntermediateModules = { "msvcrt.dll", "ucrtbase.dll", "libc.so.6" };
+
         public static int DeleakerSDK_GetDefaultIntermediateFunctions(out string[] v)
         {
-            v = new[] { "malloc", "calloc", "realloc", "operator new", "operator new[]" };
+            v = (string[])DefaultIntermediateFunctions.Clone();
             return 0;
         }
 
         public static int DeleakerSDK_GetDefaultIntermediateModules(out string[] v)
         {
-            v = new[] { "msvcrt.dll", "ucrtbase.dll", "libc.so.6" };
+            v = (string[])DefaultIntermediateModules.Clone();
             return 0;
         }
 

@@ -44,8 +44,9 @@ namespace DeleakerSDK
         internal static bool Monitor = true;
         internal static int MaxStackDepth = Api.DefaultMaxStackDepth;
         internal static readonly HashSet<DeEnumObjectType> DisabledTypes = new HashSet<DeEnumObjectType>();
-        internal static string[] IntermediateModules = new string[0];
-        internal static string[] IntermediateFunctions = new string[0];
+        // Until a host sets its own lists, the engine's defaults apply.
+        internal static string[] IntermediateModules = Api.DefaultIntermediateModules;
+        internal static string[] IntermediateFunctions = Api.DefaultIntermediateFunctions;
         internal static string[] MonitorableModules = new string[0];
 
         // The state of the last program run; it is kept after the program exits.
