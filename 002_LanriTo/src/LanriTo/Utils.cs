@@ -60,7 +60,7 @@ namespace LanriTo
 
         public static DateTime UnixTimeStampToDateTime(long unixTimeStamp)
         {
-            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixTimeStamp).ToLocalTime();
+            return SnapshotDb.Utils.DateTimeFromUnixTimestampSeconds(unixTimeStamp).ToLocalTime();
         }
 
         /// <summary>
