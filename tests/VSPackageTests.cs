@@ -66,6 +66,14 @@ namespace DeleakerTests
         }
 
         [Fact]
+        public void ListViewsTakeTheShellsNewColoursWhenTheSystemColoursChange()
+        {
+            string output = RunHost("theme");
+            Assert.Contains("list back colour in the tool window: #996633", output);
+            Assert.Matches("system colour change raised on .*FormToHandleSysColorChanged.*; list back colour: #202020", output);
+        }
+
+        [Fact]
         public void SourceFilesComeFromTheSolutionAndOpenThroughDte()
         {
             string output = RunHost("source");

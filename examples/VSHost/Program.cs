@@ -27,19 +27,20 @@ namespace VSHost
     /// </summary>
     class Program : IServiceProvider, IDeDebuggerConnectionEventListener
     {
-        static readonly string[] Scenarios = { "commands", "options", "window", "debug", "close", "source", "automation" };
+        static readonly string[] Scenarios = { "commands", "options", "window", "debug", "close", "source", "automation", "theme" };
         static Guid CmdSet = new Guid("f3d3e781-66fb-434b-9cdc-d699581765d7");
 
         readonly Dictionary<Guid, object> _services = new Dictionary<Guid, object>();
         readonly Dictionary<string, object> _globals = new Dictionary<string, object>();
         readonly ManualResetEvent _programExited = new ManualResetEvent(false);
-        readonly string _workDir = Path.Combine(Path.GetTempPath(), "DeleakerVSHost");
+        readonly string _workDir = Path.Combine(Path.GetTempPath(), "DeleakerVSHost-" + System.Diagnostics.Process.GetCurrentProcess().Id);
         DeleakerVSPackage _package;
         IVsShellPropertyEvents _shellEvents;
         _dispDebuggerEvents_OnEnterRunModeEventHandler _enterRunMode;
         _dispDebuggerEvents_OnEnterDesignModeEventHandler _enterDesignMode;
         Form _toolWindow;
         string _dteVersion = "17.0";
+        uint _shellColour = 0x00336699;
 
         [STAThread]
         static int Main(string[] args)
@@ -60,11 +61,13 @@ namespace VSHost
                 case "close": host.Close(program); break;
                 case "source": host.Source(); break;
                 case "automation": host.Automation(); break;
+                case "theme": host.Theme(); break;
                 default: Console.WriteLine("scenarios: " + string.Join(", ", Scenarios)); return 2;
             }
             // Visual Studio closes its tool windows when it exits.
             if (host._toolWindow != null)
                 host._toolWindow.Dispose();
+            Directory.Delete(host._workDir, true);
             return 0;
         }
 
@@ -122,7 +125,7 @@ namespace VSHost
             {
                 ["CreateToolWindow"] = a => { a[9] = CreateFrame((ToolWindowPane)a[2]); return 0; },
                 ["PostExecCommand"] = a => { Console.WriteLine("Tools > Options opened at " + new[] { typeof(SettingsPage), typeof(ExceptionsPage), typeof(SymbolsPage) }.First(t => t.GUID == new Guid((string)a[3])).Name); return 0; },
-                ["GetVSSysColorEx"] = a => { a[1] = 0x00336699u; return 0; }
+                ["GetVSSysColorEx"] = a => { a[1] = _shellColour; return 0; }
             }, typeof(IVsUIShell2)));
 
             _package = new DeleakerVSPackage();
@@ -343,6 +346,38 @@ namespace VSHost
         {
             IInternalDeleakerControl control = ((IDeleakerControlHost)_globals[DeleakerVSPackage._dteDeleakerControlHostGlobalName]).GetControl();
             Console.WriteLine("automation wrapper in DTE global \"" + DeleakerVSPackage._dteDeleakerControlHostGlobalName + "\" returns the tool window's control: " + ReferenceEquals(control, ShownControl()));
+        }
+
+        /// <summary>
+        /// Visual Studio's theme switch: the shell answers other colours, and Windows broadcasts
+        /// the system colour change to the top-level windows, which this host does on Mono by
+        /// raising it on each open form.
+        /// </summary>
+        void Theme()
+        {
+            Exec(257);
+            ListView leaks = (ListView)ShownControl().Controls.Find("listViewAllocations", true)[0];
+            Console.WriteLine("list back colour in the tool window: " + ColorTranslator.ToHtml(leaks.BackColor));
+            _shellColour = 0x00202020;
+            System.Reflection.MethodInfo raise = typeof(Control).GetMethod("OnSystemColorsChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Form[] forms = TopLevelForms().ToArray();
+            foreach (Form form in forms)
+                raise.Invoke(form, new object[] { EventArgs.Empty });
+            Console.WriteLine("theme switched, system colour change raised on " + forms.Length + " top-level forms (" + string.Join(", ", forms.Select(f => f.GetType().Name).Distinct()) + "); list back colour: " + ColorTranslator.ToHtml(leaks.BackColor));
+        }
+
+        /// <summary>
+        /// The windows Windows broadcasts to: every top-level form with a handle, shown or hidden.
+        /// Mono's Application.OpenForms holds only forms that were shown, so its table of native
+        /// windows gives the hidden ones too.
+        /// </summary>
+        static IEnumerable<Form> TopLevelForms()
+        {
+            Type hwnd = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
+            IEnumerable<object> handles = hwnd == null ? new object[0] : ((System.Collections.Hashtable)hwnd.GetField("windows", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Keys.Cast<object>();
+            return Application.OpenForms.Cast<Form>()
+                .Concat(handles.Select(h => Control.FromHandle((IntPtr)h) as Form))
+                .Where(f => f != null && f.TopLevel).Distinct();
         }
 
         #endregion
