@@ -34,7 +34,10 @@ namespace DeleakerTests
         {
             var dir = TestUtil.NewTempDir();
             var output = Run(TestUtil.NewTempDir(), "--process-working-directory", dir, "--run", Prog, "a", "b c");
-            Assert.Contains("arg: [a]\narg: [b c]\npwd: " + dir + "\n", output);
+            // The program writes to the console's own output, so the engine's lines may come between.
+            Assert.Contains("arg: [a]\n", output);
+            Assert.Contains("arg: [b c]\n", output);
+            Assert.Contains("pwd: " + dir + "\n", output);
             Assert.Contains("LL_INFO: Started process", output);
             Assert.Contains("exited with code 0", output);
         }
