@@ -32,12 +32,12 @@ namespace DeleakerTests
         }
 
         /// <summary>
-        /// Runs leaky.sh and waits for its snapshot to be listed.
+        /// Runs the program (leaky.sh by default) and waits for its snapshot to be listed.
         /// </summary>
-        public static void RunToSnapshot(HostForm host)
+        public static void RunToSnapshot(HostForm host, string program = null, params string[] arguments)
         {
             int count = Find<ToolStripComboBox>(host, "comboBoxSnapshots").Items.Count;
-            host.Run(Leaky);
+            host.Run(program ?? Leaky, arguments);
             WaitFor(() => Find<ToolStripComboBox>(host, "comboBoxSnapshots").Items.Count == count + 1);
         }
 

@@ -19,8 +19,7 @@ namespace DeleakerTests
         {
             HostForm host = AxTestUtil.NewHost();
             AxTestUtil.ShowView(host, ".NET Objects");
-            host.Run(Path.Combine(TestUtil.DataDir, "dotnet-objects.sh"));
-            AxTestUtil.WaitFor(() => AxTestUtil.Find<ToolStripComboBox>(host, "comboBoxSnapshots").Items.Count == 1);
+            AxTestUtil.RunToSnapshot(host, Path.Combine(TestUtil.DataDir, "dotnet-objects.sh"));
             return host;
         }
 

@@ -31,9 +31,7 @@ namespace DeleakerTests
         static HostForm Start(params string[] arguments)
         {
             HostForm host = AxTestUtil.NewHost();
-            int count = Find<ToolStripComboBox>(host, "comboBoxSnapshots").Items.Count;
-            host.Run("/bin/sh", arguments.Length > 0 ? arguments : new[] { Script });
-            AxTestUtil.WaitFor(() => Find<ToolStripComboBox>(host, "comboBoxSnapshots").Items.Count == count + 1);
+            AxTestUtil.RunToSnapshot(host, "/bin/sh", arguments.Length > 0 ? arguments : new[] { Script });
             return host;
         }
 
