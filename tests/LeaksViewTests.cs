@@ -22,7 +22,7 @@ namespace DeleakerTests
 
         static LeaksViewTests()
         {
-            File.WriteAllText(Script, "ev() { printf \"$@\" >> \"$DELEAKER_EVENTS\"; }\n" +
+            File.WriteAllText(Script, "echo $$ > \"$0.pid\"\nev() { printf \"$@\" >> \"$DELEAKER_EVENTS\"; }\n" +
                 "m='\\t16\\t/opt/app/app|make_buffer|/src/app.c|12\\t/opt/app/app|main|/src/app.c|50\\t/lib/libc.so.6|__libc_start_main||-1\\n'\n" +
                 "ev \"alloc\\tOBJECT_TYPE_MEMORY\\t0x10$m\"\nev \"alloc\\tOBJECT_TYPE_MEMORY\\t0x20$m\"\n" +
                 "ev 'alloc\\tOBJECT_TYPE_HANDLE\\t0x30\\t-\\t/opt/app/libio.so|open_file||-1\\t/opt/app/app|main|/src/app.c|51\\n'\n");
@@ -72,26 +72,38 @@ namespace DeleakerTests
         [Fact]
         public void ListsOneRowPerGroupAndFiltersByModuleAndLeakTypeWithCounts()
         {
+            DateTime started = DateTime.Now.AddSeconds(-1);
             using (HostForm host = Start())
             {
                 Click(host, "menuItemFilterHideLeaksWithNoSource");
+                // Process Id, Timestamp (local, checked on its own), Sequence # and an empty Thread Id.
+                string pid = File.ReadAllText(Script + ".pid").Trim();
+                var rows = Rows(host).Select(r => r.Split('\t').ToList()).ToList();
+                foreach (var cells in rows)
+                {
+                    Assert.InRange(DateTime.Parse(cells[8]), started, DateTime.Now);
+                    cells.RemoveAt(8);
+                }
                 Assert.Equal(new[] {
-                    Hidden + "\t0x0000000000000010\t2\tMEMORY\tapp\t/opt/app/app\t32\t\t\t\t",
-                    Hidden + "\t0x0000000000000030\t1\tHANDLE\tlibio.so\t/opt/app/libio.so\t\t\t\t\t" }, Rows(host));
+                    Hidden + "\t0x0000000000000010\t2\tMEMORY\tapp\t/opt/app/app\t32\t" + pid + "\t1\t",
+                    Hidden + "\t0x0000000000000030\t1\tHANDLE\tlibio.so\t/opt/app/libio.so\t\t" + pid + "\t3\t" }, rows.Select(r => string.Join("\t", r)));
 
                 ToolStripComboBox modules = Find<ToolStripComboBox>(host, "toolStripComboBoxModule");
                 Assert.Equal(new[] { "All modules (2)", "app (1)", "libio.so (1)" }, modules.Items.Cast<object>().Select(x => x.ToString()).OrderBy(x => x));
                 modules.SelectedItem = modules.Items.Cast<object>().Single(x => x.ToString() == "libio.so (1)");
                 Assert.Equal("0x0000000000000030", Rows(host).Single().Split('\t')[1]);
                 object control = Find<LanriTo.UI.AllocationsControl>(host, "allocationsControl");
-                Assert.Equal("1 hidden", ((Label)Field(control, "_labelHiddenAllocationsInfo")).Text);
-                Assert.Equal("1 of 2 shown", ((Label)Field(control, "_labelShownAllocationsInfo")).Text);
+                Label hidden = (Label)Field(control, "_labelHiddenAllocationsInfo"), shown = (Label)Field(control, "_labelShownAllocationsInfo");
+                Assert.Equal("1 hidden", hidden.Text);
+                Assert.Equal("1 of 2 shown", shown.Text);
+                // The whole text fits on the screen.
+                Assert.All(new[] { hidden, shown }, l => Assert.True(l.Width >= l.PreferredWidth, l.Text + ": " + l.Width));
 
                 modules.SelectedIndex = 0;
                 ToolStripComboBox leakTypes = Find<ToolStripComboBox>(host, "toolStripComboBoxLeakType");
                 leakTypes.SelectedItem = leakTypes.Items.Cast<object>().Single(x => x.ToString() == "Memory");
                 Assert.Equal("0x0000000000000010", Rows(host).Single().Split('\t')[1]);
-                Assert.Equal("All 1 shown", ((Label)Field(control, "_labelShownAllocationsInfo")).Text);
+                Assert.Equal("All 1 shown", shown.Text);
             }
         }
 

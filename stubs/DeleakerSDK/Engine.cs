@@ -27,6 +27,7 @@ namespace DeleakerSDK
             public Frame[] Frames;
             public int Caller; // index into Frames, -1 if there is none
             public long Time;
+            public long SequenceId; // the running number of its alloc line, from 1
         }
 
         internal class ClrObject
@@ -58,6 +59,7 @@ namespace DeleakerSDK
         internal static int Pid;
         static string _eventsPath;
         static long _eventsRead;
+        static long _sequenceId;
 
         static readonly int[] FatalSignals = { 4, 6, 7, 8, 11 }; // SIGILL, SIGABRT, SIGBUS, SIGFPE, SIGSEGV
 
@@ -79,6 +81,7 @@ namespace DeleakerSDK
                 Pid = 0;
                 _eventsPath = Path.Combine(Path.GetTempPath(), "deleaker_events_" + Guid.NewGuid().ToString("N") + ".txt");
                 _eventsRead = 0;
+                _sequenceId = 0;
                 info.EnvironmentVariables["DELEAKER_EVENTS"] = _eventsPath;
             }
 
@@ -103,7 +106,9 @@ namespace DeleakerSDK
             Log(listener, DeEnumLogLevel.LL_INFO, 0, "Allocations are read from " + _eventsPath);
             Callback?.OnStartedProcessDebugging(pid, Path.GetFileName(exePath));
 
-            process.WaitForExit();
+            // The lines are read as they come, so each allocation is stamped near its time.
+            while (!process.WaitForExit(100))
+                Pump();
             int exitCode = process.ExitCode;
             lock (Lock)
             {
@@ -175,6 +180,7 @@ namespace DeleakerSDK
                 return;
             if (f[0] == "alloc" && f.Length >= 4)
             {
+                long sequenceId = ++_sequenceId;
                 DeEnumObjectType type;
                 if (!Enum.TryParse(f[1], out type) || DisabledTypes.Contains(type))
                     return;
@@ -192,6 +198,7 @@ namespace DeleakerSDK
                     Frames = frames,
                     Caller = caller,
                     Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    SequenceId = sequenceId,
                 });
                 Modules.AddRange(frames.Select(x => x.Module).Where(x => x != "" && !Modules.Contains(x)).Distinct());
             }

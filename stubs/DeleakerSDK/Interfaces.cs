@@ -83,6 +83,10 @@ namespace DeleakerSDK
         int Line { get; }
         string ModulePath { get; }
         string ModuleName { get; }
+        int Pid { get; }
+        long Timestamp { get; } // seconds since the Unix epoch
+        long SequenceId { get; }
+        int Tid { get; } // 0 when the engine knows no thread
         IDeStackTrace StackTrace { get; }
         string ModuleSymbolLoadInformation { get; }
     }

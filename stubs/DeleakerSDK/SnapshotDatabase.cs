@@ -60,8 +60,8 @@ namespace DeleakerSDK
 
     class Snapshot : IDeSnapshot, IDeAllocationGroupCollection, IDeAllocationGroupModuleCollection, IDeModuleCollection
     {
-        // ORDER BY of LanriTo.SnapshotDb.AllocationGroupReader, indexed by DeAllocationGroupSortMode; later modes sort by value.
-        static readonly string[] SortColumns = { null, "HitCount", "type, type2", "ModuleName", "ModulePath", "IsSizeAvailable DESC, Size", "FileName", "value", "pid", "Time" };
+        // ORDER BY of LanriTo.SnapshotDb.AllocationGroupReader, indexed by DeAllocationGroupSortMode.
+        static readonly string[] SortColumns = { null, "HitCount", "type, type2", "ModuleName", "ModulePath", "IsSizeAvailable DESC, Size", "FileName", "value", "pid", "Time", "SequenceId", "Tid" };
 
         readonly string _name;
         readonly bool _isDiff;
@@ -99,10 +99,10 @@ namespace DeleakerSDK
         public IDeEnumAllocationGroups Enum(IDeAllocationGroupFilter filter, DeAllocationGroupSortMode sortMode, DeSortOrder sortOrder, bool useRange, int start, int count)
         {
             var command = new SQLiteCommand();
-            string sql = "SELECT rowid, value, type, type2, FileName, LineNumber, ModulePath, ModuleName, HitCount, Is32BitProcess, IsSizeAvailable, Size, StackTrace_id FROM AllocationGroup" +
+            string sql = "SELECT rowid, value, type, type2, FileName, LineNumber, ModulePath, ModuleName, HitCount, Is32BitProcess, IsSizeAvailable, Size, StackTrace_id, pid, Time, SequenceId, Tid FROM AllocationGroup" +
                 ((AllocationGroupFilter)filter).Where(command, Id, true);
             if (sortMode != DeAllocationGroupSortMode.AllocationGroupSortMode_NoSort)
-                sql += " ORDER BY " + ((int)sortMode < SortColumns.Length ? SortColumns[(int)sortMode] : "value") + (sortOrder == DeSortOrder.SortOrder_Descending ? " DESC" : " ASC");
+                sql += " ORDER BY " + SortColumns[(int)sortMode] + (sortOrder == DeSortOrder.SortOrder_Descending ? " DESC" : " ASC");
             if (useRange)
                 sql += " LIMIT " + SnapshotDatabase.AddParameter(command, count) + " OFFSET " + SnapshotDatabase.AddParameter(command, start);
             command.CommandText = sql;
@@ -205,6 +205,10 @@ namespace DeleakerSDK
             IsSizeAvailable = r.GetInt64(10) != 0;
             Size = r.GetInt64(11);
             _stackTraceId = r.GetInt64(12);
+            Pid = (int)r.GetInt64(13);
+            Timestamp = r.GetInt64(14);
+            SequenceId = r.GetInt64(15);
+            Tid = (int)r.GetInt64(16);
         }
 
         public ulong Value { get; }
@@ -218,6 +222,10 @@ namespace DeleakerSDK
         public int Line { get; }
         public string ModulePath { get; }
         public string ModuleName { get; }
+        public int Pid { get; }
+        public long Timestamp { get; }
+        public long SequenceId { get; }
+        public int Tid { get; }
         public IDeStackTrace StackTrace => this;
         public string ModuleSymbolLoadInformation => _snapshot.GetModuleSymbolLoadInformation(ModulePath);
 

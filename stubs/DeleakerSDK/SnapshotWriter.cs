@@ -62,11 +62,11 @@ namespace DeleakerSDK
                     }
 
                     var caller = first.Caller >= 0 ? first.Frames[first.Caller] : new Engine.Frame { Module = "", Function = "", File = "", Line = -1 };
-                    long groupId = Insert(connection, "INSERT INTO AllocationGroup (Snapshot_id, value, type, type2, FileName, LineNumber, ModulePath, ModuleName, ModuleDir, HitCount, Is32BitProcess, IsSizeAvailable, Size, pid, Time, StackTrace_id) " +
-                        "VALUES (@p0, @p1, @p2, 0, @p3, @p4, @p5, @p6, @p7, @p8, 0, @p9, @p10, @p11, @p12, @p13)",
+                    long groupId = Insert(connection, "INSERT INTO AllocationGroup (Snapshot_id, value, type, type2, FileName, LineNumber, ModulePath, ModuleName, ModuleDir, HitCount, Is32BitProcess, IsSizeAvailable, Size, pid, Time, StackTrace_id, SequenceId, Tid) " +
+                        "VALUES (@p0, @p1, @p2, 0, @p3, @p4, @p5, @p6, @p7, @p8, 0, @p9, @p10, @p11, @p12, @p13, @p14, 0)",
                         snapshotId, (long)first.Value, (int)first.Type, caller.File, caller.Line, caller.Module, Engine.ModuleName(caller.Module),
                         caller.Module.Substring(0, Math.Max(0, caller.Module.LastIndexOfAny(new[] { '/', '\\' }))), groups[i].Count(),
-                        first.Size >= 0 ? 1 : 0, groups[i].Sum(x => Math.Max(0, x.Size)), pid, first.Time, stackTraceId);
+                        first.Size >= 0 ? 1 : 0, groups[i].Sum(x => Math.Max(0, x.Size)), pid, first.Time, stackTraceId, first.SequenceId);
                     foreach (var functionName in first.Frames.Where(x => x.Function != "").SelectMany(x => new[] { x.Function, Engine.ModuleName(x.Module) + "!" + x.Function }).Distinct())
                         Insert(connection, "INSERT INTO AllocationGroupFunctionName (AllocationGroup_id, FunctionName) VALUES (@p0, @p1)", groupId, functionName);
                 }

@@ -53,6 +53,14 @@ namespace LanriTo.UI
 					{ text = group.ModulePath; }
 				else if(column == owner.columnHeaderSize && group.IsSizeAvailable)
 					{ text = group.Size.ToString(); }
+				else if(column == owner.columnHeaderPid)
+					{ text = group.Pid.ToString(); }
+				else if(column == owner.columnHeaderTimestamp)
+					{ text = Utils.UnixTimeStampToDateTime(group.Timestamp).ToString(); }
+				else if(column == owner.columnHeaderSequenceId)
+					{ text = group.SequenceId.ToString(); }
+				else if(column == owner.columnHeaderTid && group.Tid != 0)
+					{ text = group.Tid.ToString(); }
 				SubItems[column.Index].Text = text;
 			}
 		}

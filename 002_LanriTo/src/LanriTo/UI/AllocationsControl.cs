@@ -821,6 +821,10 @@ namespace LanriTo.UI
 				_labelShownAllocationsInfo.Visible = cntAll != 0;
 				_labelShownAllocationsInfo.Text = cntAll == cntShown ?
 					string.Format("All {0} shown", cntShown) : string.Format("{0} of {1} shown", cntShown, cntAll);
+
+				// A strip host keeps its control's size, so each label is sized to its new text.
+				_labelHiddenAllocationsInfo.Size = _labelHiddenAllocationsInfo.PreferredSize;
+				_labelShownAllocationsInfo.Size = _labelShownAllocationsInfo.PreferredSize;
 			}
 			else
 			{
