@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using LanriTo;
 using DeleakerSDK;
@@ -235,8 +236,9 @@ namespace DeleakerConsole
                             if (_exeArgs.Length > 0)
                                 _exeArgs += " ";
                             // Each argument is wrapped in double quotes and separated by single
-                            // spaces. Embedded quotes are passed through unchanged.
-                            _exeArgs += String.Format("\"{0}\"", args[i]);
+                            // spaces. Embedded quotes are escaped, and so are the backslashes
+                            // before them or before the closing quote.
+                            _exeArgs += String.Format("\"{0}\"", Regex.Replace(Regex.Replace(args[i], @"(\\*)""", @"$1$1\"""), @"(\\+)\z", "$1$1"));
                             break;
                         case ParserMode.ReadCrashDumpDirectory:
                             _crashDumpDirectory = args[i];
