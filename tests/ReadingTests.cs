@@ -104,6 +104,9 @@ namespace DeleakerTests
             Assert.Equal(1, LanriTo.SnapshotDb.Utils.GetClrObjectsCount(db, id));
             var obj = new ClrObjectReader(db, id, cls.ClassId, ClrObjectSortMode.Size, SortOrder.Ascending).Single();
             Assert.Equal("Leaky.Program.Main()", new ClrShadowStackEntryReader(db, id, obj.ShadowStackId).Single().FunctionSignature);
+            // Pages in no sort order.
+            Assert.Single(new ClrClassReader(db, id, "", ClrClassSortMode.None, SortOrder.None, 0, 5));
+            Assert.Single(new ClrObjectReader(db, id, cls.ClassId, ClrObjectSortMode.None, SortOrder.None, 0, 5));
 
             var one = Path.Combine(cwd, "one.dsnapshot");
             LanriTo.SnapshotDb.Utils.SaveSnapshotToFile(db, one, id, new BackgroundWorker());

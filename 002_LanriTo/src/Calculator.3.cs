@@ -421,9 +421,9 @@ public partial class Calculator
         {
             if (instance == null)
             {
-                // No value gives default(T) of the underlying type, for example 0 for int? or
-                // false for bool?.
-                instance = Activator.CreateInstance(Nullable.GetUnderlyingType(method.DeclaringType));
+                // No value gives the fallback argument when one is passed, else default(T) of the
+                // underlying type, for example 0 for int? or false for bool?.
+                instance = arguments.Length > 0 ? arguments[0] : Activator.CreateInstance(Nullable.GetUnderlyingType(method.DeclaringType));
             }
             result = instance;
         }

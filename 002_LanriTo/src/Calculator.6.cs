@@ -18,16 +18,19 @@ public partial class Calculator
 		Type type = ResolveType(PopValue().ToInt322());
 		IOperand operand = PopValue();
 		object value = operand.GetValue();
-		if (value == null)
-			throw new NullReferenceException();
-		if (type.IsValueType)
+		// A reference type takes a checked cast, which lets null through.
+		if (!type.IsValueType)
 		{
-			// Value types need an exact runtime type match; no widening is done here.
-			if (type != value.GetType())
+			if (!IsInstanceOf(value, type))
 				throw new InvalidCastException();
 			PushValue(operand);
 			return;
 		}
+		if (value == null)
+			throw new NullReferenceException();
+		// Value types need an exact runtime type match; no widening is done here.
+		if (type != value.GetType())
+			throw new InvalidCastException();
 		switch (Type.GetTypeCode(type))
 		{
 			case TypeCode.Boolean:
@@ -67,7 +70,8 @@ public partial class Calculator
 				PushValue(new DoubleValue((double)value));
 				return;
 			default:
-				throw new InvalidCastException();
+				PushValue(operand);
+				return;
 		}
 	}
 

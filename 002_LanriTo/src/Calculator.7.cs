@@ -277,6 +277,8 @@ public partial class Calculator
 				return checked((int)this.singleValue);
 			case TypeCode.UInt32:
 				return checked((uint)this.singleValue);
+			case TypeCode.Int64:
+				return checked((long)this.singleValue);
 			case TypeCode.UInt64:
 				return checked((ulong)this.singleValue);
 			// Only the target codes listed above are accepted; any other code throws

@@ -380,6 +380,13 @@ public partial class Calculator
 
 	private sealed class IMemberRef
 	{
+		public IMemberRef(byte kind, int first, int second)
+		{
+			this.kind = kind;
+			this.first = first;
+			this.second = second;
+		}
+
 		public byte GetKind() => kind;
 
 		public int GetFirst() => first;
@@ -432,7 +439,7 @@ public partial class Calculator
 		int start;
 		int end;
 
-		List<IMemberRef> entries;
+		List<IMemberRef> entries = new List<IMemberRef>();
 
 	}
 

@@ -56,7 +56,7 @@ public partial class Calculator {
                 float b = (unsigned ? right.AsReference() : right).ToSingle();
                 float product = a * b;
 
-                return new DoubleValue(product);
+                return new SingleValue(product);
             }
 
             case TypeCode.Double: {

@@ -120,6 +120,11 @@ namespace LanriTo
                 {
                     components.Dispose();
                 }
+                // Closing the helper's process also closes its redirected output.
+                if (_Process != null)
+                {
+                    _Process.Dispose();
+                }
             }
 
             base.Dispose(disposing);

@@ -60,7 +60,7 @@ namespace LanriTo
 
         public void Run(string sourcePath)
         {
-            System.Diagnostics.Process.Start(_path, sourcePath);
+            System.Diagnostics.Process.Start(_path, string.Format("\"{0}\"", sourcePath));
         }
 
         /// <summary>
@@ -120,6 +120,7 @@ namespace LanriTo
 
             // Waits up to 120 seconds for the new process to register its DTE object.
             ret = GetDTE(devenvProc.Id, 120);
+            devenvProc.Dispose();
             
             return ret;
         }
@@ -178,8 +179,8 @@ namespace LanriTo
                     }
 
                     // Moniker names look like "!VisualStudio.DTE.15.0:1234", version then process
-                    // id; the pattern accepts any version number.
-                    Regex monikerRegex = new Regex(@"!VisualStudio.DTE\.\d+\.\d+\:" + processId, RegexOptions.IgnoreCase);
+                    // id; the pattern accepts any version number and only this whole id.
+                    Regex monikerRegex = new Regex(@"!VisualStudio.DTE\.\d+\.\d+\:" + processId + "$", RegexOptions.IgnoreCase);
                     if (!string.IsNullOrEmpty(name) && monikerRegex.IsMatch(name))
                     {
                         Marshal.ThrowExceptionForHR(rot.GetObject(runningObjectMoniker, out runningObject));

@@ -37,9 +37,9 @@ namespace LanriTo.RADStudio {
             foreach (Editor editor in Editor.GetAvailableEditors())
             {
             selectedId = _EditorsListBox.Items.Add(editor);
-                // value is compared as a string, so an Editor passed as value never matches and
-                // nothing is preselected.
-                if (editor.DisplayName.Equals(value))
+                // value is compared by its text, which for an Editor is its display name, so the
+                // current editor is preselected.
+                if (editor.DisplayName.Equals(value?.ToString()))
                 {
                     _EditorsListBox.SelectedIndex = selectedId;
                 }

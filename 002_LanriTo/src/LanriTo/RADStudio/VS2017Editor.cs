@@ -59,7 +59,7 @@ namespace LanriTo.RADStudio {
 
         public void Run(string sourcePath)
         {
-            Process.Start(_path, sourcePath);
+            Process.Start(_path, string.Format("\"{0}\"", sourcePath));
         }
 
         public override void Run(string sourcePath, int line)

@@ -228,7 +228,7 @@ public class ClrObjectReader : IEnumerable<ClrObject>, IEnumerator<ClrObject>, I
         // Example: startIndex 100 and count 50 add "LIMIT 50 OFFSET 100", the rows from 101 to 150
         // in sort order.
         if (useRange) {
-            sql = sql + string.Format("LIMIT {0} OFFSET {1};", count, startIndex);
+            sql = sql + string.Format(" LIMIT {0} OFFSET {1};", count, startIndex);
         }
 
         _connection = Utils.GetDBConnection(snapshotDbPath);
@@ -348,7 +348,7 @@ public class ClrClassReader : IEnumerable<ClrClass>, IEnumerator<ClrClass>, IDis
         }
         // The page clause comes after ORDER BY, so a page is taken from the sorted rows.
         if (useRange) {
-            sql = sql + string.Format("LIMIT {0} OFFSET {1};", count, startIndex);
+            sql = sql + string.Format(" LIMIT {0} OFFSET {1};", count, startIndex);
         }
 
         _connection = Utils.GetDBConnection(snapshotDbPath);

@@ -470,6 +470,7 @@ namespace LanriTo.UI
 							backgroundWorkerExportToXml,
 							new BackgroundWorkerExportToXmlData(_snapshot, saveFileDialogExportToXml.FileName));
 					progressForm.ShowDialog();
+					progressForm.Dispose();
 				}
 			}
 		}
@@ -483,7 +484,7 @@ namespace LanriTo.UI
 			// inclusive, so StartIndex 10 and EndIndex 29 give a count of 20 below.
 			if(_itemCache != null
 				&& e.StartIndex >= _cacheStartIndex
-				&& e.EndIndex <= _cacheStartIndex + _itemCache.Count)
+				&& e.EndIndex < _cacheStartIndex + _itemCache.Count)
 			{
 				return;
 			}
@@ -674,6 +675,7 @@ namespace LanriTo.UI
 				new BackgroundWorkerProgressForm(Resources.CopyAllocationsToClipboardProgressFormCaption,
 					this.backgroundWorkerCopyAllocationsToClipboard);
 			copyAllocationsProgressForm.ShowDialog();
+			copyAllocationsProgressForm.Dispose();
 		}
 
 		private void backgroundWorkerCopyAllocationsToClipboard_DoWork(object sender, DoWorkEventArgs e)
@@ -692,7 +694,8 @@ namespace LanriTo.UI
 					// Progress is in percent. Item 50 of 200 reports 25.
 					worker.ReportProgress(100*i/listViewAllocations.Items.Count);
 
-					objectsRepresentation += listViewAllocations.Items[i].ToString();
+					// A virtual row is read through the row cache, which only the UI thread fills.
+					this.SafeInvoke(new Action(() => objectsRepresentation += listViewAllocations.Items[i].ToString()), InvokeType.Synchronous);
 					objectsRepresentation += "\r\n";
 				}
 
@@ -1004,6 +1007,7 @@ namespace LanriTo.UI
 						new SymbolLoadInformationForm(_deleakerControl.Host,
 							allocationItem.AllocationGroup.ModuleSymbolLoadInformation);
 					symbolLoadInformationForm.ShowDialog();
+					symbolLoadInformationForm.Dispose();
 				}
 			}
 		}

@@ -72,15 +72,14 @@ namespace LanriTo.UI {
     }
 
     /// <summary>
-    /// Every row the reader yields is loaded; Count is not used, and StartIndex only sets the
-    /// offset that GetCachedItem subtracts.
+    /// Loads the page of Count rows from StartIndex; GetCachedItem subtracts StartIndex again.
     /// </summary>
     private void FillCache( int StartIndex, int Count ) {
       if ( _snapshot == null ) {
         return;
       }
 
-      using ( ClrClassReader reader = new ClrClassReader( _snapshot.SnapshotDbPath, _snapshot.Id, "", GetSortMode(), _sortOrder ) ) {
+      using ( ClrClassReader reader = new ClrClassReader( _snapshot.SnapshotDbPath, _snapshot.Id, "", GetSortMode(), _sortOrder, StartIndex, Count ) ) {
         _itemCache = new List<ClrClassItem>();
         foreach ( ClrClass item in reader ) {
           _itemCache.Add( new ClrClassItem( _deleakerControl.Host.GetLicenseInformation()?._registered == true, this, listViewObjects, item ) );
@@ -146,7 +145,7 @@ namespace LanriTo.UI {
     }
 
     private void listViewObjects_CacheVirtualItems( object sender, CacheVirtualItemsEventArgs e ) {
-      if ( _itemCache != null && e.StartIndex >= _cacheStartIndex && e.EndIndex <= ( _cacheStartIndex + _itemCache.Count ) ) {
+      if ( _itemCache != null && e.StartIndex >= _cacheStartIndex && e.EndIndex < ( _cacheStartIndex + _itemCache.Count ) ) {
         return;
       }
 

@@ -109,6 +109,7 @@ namespace LanriTo.UI
             ModuleItem item = (ModuleItem)this.listViewModules.Items[this.listViewModules.SelectedIndices[0]];
             SymbolLoadInformationForm form = new SymbolLoadInformationForm(this._deleakerControl.Host, item.Module.SymbolLoadInformation);
             form.ShowDialog();
+            form.Dispose();
         }
         private void menuItemModuleSymbolLoadInformation_Click(object sender, EventArgs e)
         {

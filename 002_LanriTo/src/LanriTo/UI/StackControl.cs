@@ -422,7 +422,7 @@ namespace LanriTo.UI
                     {
                         List<string> FunctionsToSkip = new List<string>();
                         FunctionsToSkip.AddRange(functionNames);
-                        FunctionsToSkip.Remove(functionName);
+                        FunctionsToSkip.RemoveAll((string s) => { return String.Compare(s, functionName, true) == 0; });
                         _deleakerControl.Host.SetProperty("Exceptions", "FunctionsToSkip", FunctionsToSkip.ToArray());
                     }
                 }

@@ -134,6 +134,7 @@ namespace LanriTo.UI.Ax
         Utils.SaveObjectToRegistry(_exceptionsProps, _exceptionsPropsKey);
         Utils.SaveObjectToRegistry(_symbolsProps, _symbolsPropsKey);
       }
+      f.Dispose();
     }
 
     public override void ShowExceptionsPage()
