@@ -339,6 +339,7 @@ namespace Velnofen.DeleakerVSPackage
                         // Yes enables detection; any other result disables it.
                         this.SetProperty("Settings", "AskForLeakMonitoring", !dialog.checkBoxDontAskMeAgain.Checked);
                         _Package.SetProperty("Settings", "Enabled", DialogResult.Yes == dr);
+                        dialog.Dispose();
                     }
 
                     // The leak-type prompt applies only in sampling mode and is suppressed in
@@ -355,6 +356,7 @@ namespace Velnofen.DeleakerVSPackage
 								this.SetProperty("Settings", "AskForLeakTypesToMonitor", !dialog.checkBoxDontAskMeAgain.Checked);
 								this.SetProperty("Settings", "LeakTypesToMonitor", dialog.LeakTypesToMonitor);
                             }
+                            dialog.Dispose();
                         }
                     }
                 }

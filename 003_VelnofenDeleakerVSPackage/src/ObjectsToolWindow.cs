@@ -55,6 +55,7 @@ namespace Velnofen.DeleakerVSPackage
 
 		private void DeleakerControlHost_OnInitialized(object sender, EventArgs e)
         {
+			DeleakerVSPackage.OnInitialized -= DeleakerControlHost_OnInitialized;
 			this.Init();
 		}
 

@@ -43,8 +43,9 @@ namespace Velnofen.DeleakerVSPackage
 
 			try
 			{
+				// File names are numbered from 1.
 				short i = 0;
-				for (i = 0; i < ProjectItem.FileCount; i++)
+				for (i = 1; i <= ProjectItem.FileCount; i++)
 				{
 					sourceFiles.Add(ProjectItem.get_FileNames(i));
 				}

@@ -169,7 +169,7 @@ namespace VSHost
             string source = Path.Combine(_workDir, "leak.c");
             File.WriteAllText(source, "int main() { return 0; }\n");
             ProjectItems noItems = StandIn.Make<ProjectItems>(new Members { ["GetEnumerator"] = a => new object[0].GetEnumerator() });
-            ProjectItem item = StandIn.Make<ProjectItem>(new Members { ["get_FileCount"] = a => (short)1, ["get_FileNames"] = a => source, ["get_ProjectItems"] = a => noItems });
+            ProjectItem item = StandIn.Make<ProjectItem>(new Members { ["get_FileCount"] = a => (short)1, ["get_FileNames"] = a => (short)a[0] == 1 ? source : throw new ArgumentException("index"), ["get_ProjectItems"] = a => noItems });
             ProjectItems items = StandIn.Make<ProjectItems>(new Members { ["GetEnumerator"] = a => new[] { item }.GetEnumerator() });
             Project project = StandIn.Make<Project>(new Members { ["get_ProjectItems"] = a => items });
             Projects projects = StandIn.Make<Projects>(new Members { ["GetEnumerator"] = a => new[] { project }.GetEnumerator() });
