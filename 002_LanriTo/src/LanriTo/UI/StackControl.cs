@@ -389,8 +389,8 @@ namespace LanriTo.UI
                 StackEntryItem item = (StackEntryItem)listViewStack.Items[listViewStack.SelectedIndices[0]];
                 var functionName = getFunctionName.Invoke(item.StackEntry);
                 string[] functionNames = _deleakerControl.Host.GetProperty<string[]>("Exceptions", "FunctionsToSkip");
-                bool found = Array.Exists<string>(functionNames,
-                       (string s) => { return String.Compare(s, functionName, true) == 0; });
+                Predicate<string> isFunctionName = (string s) => { return String.Compare(s, functionName, true) == 0; };
+                bool found = Array.Exists<string>(functionNames, isFunctionName);
 
                 // Checked was set when the menu opened from whether the name is already listed, so
                 // an unchecked item adds the name and a checked one removes it.
@@ -422,7 +422,7 @@ namespace LanriTo.UI
                     {
                         List<string> FunctionsToSkip = new List<string>();
                         FunctionsToSkip.AddRange(functionNames);
-                        FunctionsToSkip.RemoveAll((string s) => { return String.Compare(s, functionName, true) == 0; });
+                        FunctionsToSkip.RemoveAll(isFunctionName);
                         _deleakerControl.Host.SetProperty("Exceptions", "FunctionsToSkip", FunctionsToSkip.ToArray());
                     }
                 }
