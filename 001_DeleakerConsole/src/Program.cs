@@ -182,15 +182,12 @@ namespace DeleakerConsole
                                 else if (option == "--dont-overwrite-snapshot-database")
                                     _dontOverwriteSnapshotDatabase = true;
 
-                                ParserMode tmp;
-
-                                if (!parserModes.TryGetValue(option, out tmp))
+                                if (!parserModes.TryGetValue(option, out parserMode))
                                 {
                                     Console.Error.WriteLine("Error: unknown option {0}\r\nUse DeleakerConsole.exe --help to get help", option);
                                     return;
                                 }
 
-                                parserMode = tmp;
                                 break;
                             }
                         case ParserMode.ReadXmlReportOnExit:
@@ -575,8 +572,7 @@ DeleakerConsole.exe --save-snapshot-period 3 --snapshot-database leaks.dsnapshot
             pbSaveDump = true;
             // Names follow the form "<pid>_<n>.dmp", using the first n from 0 whose file does not
             // exist yet; for example, 1234_0.dmp, then 1234_1.dmp.
-            var path = GetUnexistingFilePath(_crashDumpDirectory, pid.ToString(), "dmp");
-            pbstrDumpPath = path;
+            pbstrDumpPath = GetUnexistingFilePath(_crashDumpDirectory, pid.ToString(), "dmp");
         }
 
         #endregion
