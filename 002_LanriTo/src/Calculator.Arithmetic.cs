@@ -25,8 +25,8 @@ public partial class Calculator {
                     // 65536 throws OverflowException when checked and wraps to 0 otherwise.
                     result = (int)(checkOverflow ? checked(a * b) : a * b);
                 } else {
-                    int a = left.ToInt322();
-                    int b = right.ToInt322();
+                    int a = left.ToInt32();
+                    int b = right.ToInt32();
                     result = checkOverflow ? checked(a * b) : a * b;
                 }
 
@@ -42,8 +42,8 @@ public partial class Calculator {
                     ulong b = right.ToUInt64();
                     result = (long)(checkOverflow ? checked(a * b) : a * b);
                 } else {
-                    long a = left.ToInt642();
-                    long b = right.ToInt642();
+                    long a = left.ToInt64();
+                    long b = right.ToInt64();
                     result = checkOverflow ? checked(a * b) : a * b;
                 }
 
@@ -94,8 +94,8 @@ public partial class Calculator {
                     // 4294967295 before the result is stored as an int.
                     result = (int)(checkOverflow ? checked(a - b) : a - b);
                 } else {
-                    int a = left.ToInt322();
-                    int b = right.ToInt322();
+                    int a = left.ToInt32();
+                    int b = right.ToInt32();
                     result = checkOverflow ? checked(a - b) : a - b;
                 }
 
@@ -111,8 +111,8 @@ public partial class Calculator {
                     uint b = right.ToUInt32();
                     offset = (int)(checkOverflow ? checked(a - b) : a - b);
                 } else {
-                    int a = left.ToInt322();
-                    int b = right.ToInt322();
+                    int a = left.ToInt32();
+                    int b = right.ToInt32();
                     offset = checkOverflow ? checked(a - b) : a - b;
                 }
 
@@ -135,8 +135,8 @@ public partial class Calculator {
                     ulong b = right.ToUInt64();
                     result = (long)(checkOverflow ? checked(a - b) : a - b);
                 } else {
-                    long a = left.ToInt642();
-                    long b = right.ToInt642();
+                    long a = left.ToInt64();
+                    long b = right.ToInt64();
                     result = checkOverflow ? checked(a - b) : a - b;
                 }
 
@@ -152,8 +152,8 @@ public partial class Calculator {
                     ulong b = right.ToUInt64();
                     offset = (long)(checkOverflow ? checked(a - b) : a - b);
                 } else {
-                    long a = left.ToInt642();
-                    long b = right.ToInt642();
+                    long a = left.ToInt64();
+                    long b = right.ToInt64();
                     offset = checkOverflow ? checked(a - b) : a - b;
                 }
 
@@ -204,7 +204,7 @@ public partial class Calculator {
                     return new Int32Value((int)(left.ToUInt32() / right.ToUInt32()));
                 } else {
                     // int.MinValue / -1 has no int result and throws ArithmeticException.
-                    return new Int32Value(left.ToInt322() / right.ToInt322());
+                    return new Int32Value(left.ToInt32() / right.ToInt32());
                 }
 
             case TypeCode.Int64:
@@ -212,7 +212,7 @@ public partial class Calculator {
                 if (unsigned) {
                     return new Int64Value((long)(left.ToUInt64() / right.ToUInt64()));
                 } else {
-                    return new Int64Value(left.ToInt642() / right.ToInt642());
+                    return new Int64Value(left.ToInt64() / right.ToInt64());
                 }
 
             case TypeCode.Single: {
@@ -248,7 +248,7 @@ public partial class Calculator {
                 if (unsigned) {
                     return new Int32Value((int)(left.ToUInt32() % right.ToUInt32()));
                 } else {
-                    return new Int32Value(left.ToInt322() % right.ToInt322());
+                    return new Int32Value(left.ToInt32() % right.ToInt32());
                 }
 
             case TypeCode.Int64:
@@ -256,7 +256,7 @@ public partial class Calculator {
                 if (unsigned) {
                     return new Int64Value((long)(left.ToUInt64() % right.ToUInt64()));
                 } else {
-                    return new Int64Value(left.ToInt642() % right.ToInt642());
+                    return new Int64Value(left.ToInt64() % right.ToInt64());
                 }
 
         }

@@ -13,10 +13,10 @@ public partial class Calculator
             case TypeCode.Int32:
                 // Only the low five bits of the count are kept, so a count of 33 shifts by 1 and 1
                 // << 33 gives 2.
-                return new Int32Value(leftValue.ToInt322() << (rightValue.ToInt322() & 0x1F));
+                return new Int32Value(leftValue.ToInt32() << (rightValue.ToInt32() & 0x1F));
             case TypeCode.Int64:
                 // Six bits are kept for 64-bit values, and the count is still read as Int32.
-                return new Int64Value(leftValue.ToInt642() << (rightValue.ToInt322() & 0x3F));
+                return new Int64Value(leftValue.ToInt64() << (rightValue.ToInt32() & 0x3F));
             default:
                 throw new InvalidOperationException();
         }
@@ -28,9 +28,9 @@ public partial class Calculator
         switch (CompareTypeCodes(leftValue, rightValue))
         {
             case TypeCode.Int32:
-                return new Int32Value(leftValue.ToInt322() ^ rightValue.ToInt322());
+                return new Int32Value(leftValue.ToInt32() ^ rightValue.ToInt32());
             case TypeCode.Int64:
-                return new Int64Value(leftValue.ToInt642() ^ rightValue.ToInt642());
+                return new Int64Value(leftValue.ToInt64() ^ rightValue.ToInt64());
             case TypeCode.Single:
                 // The operands are never read for Single or Double. The result depends only on
                 // process bitness: NaN in a 32-bit process and 0 in a 64-bit one.
@@ -48,9 +48,9 @@ public partial class Calculator
         switch (CompareTypeCodes(leftValue, rightValue))
         {
             case TypeCode.Int32:
-                return new Int32Value(leftValue.ToInt322() | rightValue.ToInt322());
+                return new Int32Value(leftValue.ToInt32() | rightValue.ToInt32());
             case TypeCode.Int64:
-                return new Int64Value(leftValue.ToInt642() | rightValue.ToInt642());
+                return new Int64Value(leftValue.ToInt64() | rightValue.ToInt64());
             case TypeCode.Single:
                 return new SingleValue(IntPtr.Size == 4 ? float.NaN : 0f);
             case TypeCode.Double:
@@ -86,9 +86,9 @@ public partial class Calculator
         else if (leftType == TypeCode.Single || rightType == TypeCode.Single)
             result = leftValue.ToSingle().CompareTo(rightValue.ToSingle());
         else if (leftType == TypeCode.Int64 || rightType == TypeCode.Int64)
-            result = isUnsigned ? leftValue.ToUInt64().CompareTo(rightValue.ToUInt64()) : leftValue.ToInt642().CompareTo(rightValue.ToInt642());
+            result = isUnsigned ? leftValue.ToUInt64().CompareTo(rightValue.ToUInt64()) : leftValue.ToInt64().CompareTo(rightValue.ToInt64());
         else if (leftType == TypeCode.Int32 || rightType == TypeCode.Int32)
-            result = isUnsigned ? leftValue.ToUInt32().CompareTo(rightValue.ToUInt32()) : leftValue.ToInt322().CompareTo(rightValue.ToInt322());
+            result = isUnsigned ? leftValue.ToUInt32().CompareTo(rightValue.ToUInt32()) : leftValue.ToInt32().CompareTo(rightValue.ToInt32());
 
         // CompareTo may return any magnitude, so it is clamped here. Double and Single CompareTo
         // rank NaN below every number and equal to NaN.
@@ -105,9 +105,9 @@ public partial class Calculator
         switch (value.GetTypeCode())
         {
             case TypeCode.Int32:
-                return new Int32Value(-value.ToInt322());
+                return new Int32Value(-value.ToInt32());
             case TypeCode.Int64:
-                return new Int64Value(-value.ToInt642());
+                return new Int64Value(-value.ToInt64());
             case TypeCode.Single:
                 return new SingleValue(-value.ToSingle());
             case TypeCode.Double:
@@ -126,12 +126,12 @@ public partial class Calculator
                 // An unsigned shift fills with zeros, so -8 >> 1 gives 0x7FFFFFFC here but -4 on
                 // the signed path.
                 if (isUnsigned)
-                    return new Int32Value((Int32)(leftValue.ToUInt32() >> (rightValue.ToInt322() & 0x1F)));
-                return new Int32Value(leftValue.ToInt322() >> (rightValue.ToInt322() & 0x1F));
+                    return new Int32Value((Int32)(leftValue.ToUInt32() >> (rightValue.ToInt32() & 0x1F)));
+                return new Int32Value(leftValue.ToInt32() >> (rightValue.ToInt32() & 0x1F));
             case TypeCode.Int64:
                 if (isUnsigned)
-                    return new Int64Value((Int64)(leftValue.ToUInt64() >> (rightValue.ToInt322() & 0x3F)));
-                return new Int64Value(leftValue.ToInt642() >> (rightValue.ToInt322() & 0x3F));
+                    return new Int64Value((Int64)(leftValue.ToUInt64() >> (rightValue.ToInt32() & 0x3F)));
+                return new Int64Value(leftValue.ToInt64() >> (rightValue.ToInt32() & 0x3F));
             default:
                 throw new InvalidOperationException();
         }
@@ -143,9 +143,9 @@ public partial class Calculator
         switch (CompareTypeCodes(leftValue, rightValue))
         {
             case TypeCode.Int32:
-                return new Int32Value(leftValue.ToInt322() & rightValue.ToInt322());
+                return new Int32Value(leftValue.ToInt32() & rightValue.ToInt32());
             case TypeCode.Int64:
-                return new Int64Value(leftValue.ToInt642() & rightValue.ToInt642());
+                return new Int64Value(leftValue.ToInt64() & rightValue.ToInt64());
             case TypeCode.Single:
                 return new SingleValue(IntPtr.Size == 4 ? float.NaN : 0f);
             case TypeCode.Double:
@@ -161,9 +161,9 @@ public partial class Calculator
         switch (value.GetTypeCode())
         {
             case TypeCode.Int32:
-                return new Int32Value(~value.ToInt322());
+                return new Int32Value(~value.ToInt32());
             case TypeCode.Int64:
-                return new Int64Value(~value.ToInt642());
+                return new Int64Value(~value.ToInt64());
             default:
                 throw new InvalidOperationException();
         }

@@ -116,7 +116,7 @@ public partial class Calculator
                 }
                 else
                 {
-                    num5 = local.ToInt322();
+                    num5 = local.ToInt32();
                 }
                 return new Int32Value(num5);
             }
@@ -142,7 +142,7 @@ public partial class Calculator
                 }
                 else
                 {
-                    num7 = local.ToInt642();
+                    num7 = local.ToInt64();
                 }
                 return new Int64Value(num7);
             }
@@ -241,7 +241,7 @@ public partial class Calculator
         {
             if (local != null)
             {
-                void* voidPtr = local.ToPointer2();
+                void* voidPtr = local.ToPointer();
                 object obj4 = Pointer.Box(voidPtr, g);
                 return new PointerValue(obj4, g);
             }

@@ -15,7 +15,7 @@ public partial class Calculator
 	private void PushTypedValue()
 	{
 		// The type token must be on top of the stack, with the value beneath it.
-		Type type = ResolveType(PopValue().ToInt322());
+		Type type = ResolveType(PopValue().ToInt32());
 		IOperand operand = PopValue();
 		object value = operand.GetValue();
 		// A reference type takes a checked cast, which lets null through.
@@ -86,7 +86,7 @@ public partial class Calculator
 
 	private void ResolveTokenHandle()
 	{
-		int token = PopValue().ToInt322();
+		int token = PopValue().ToInt32();
 		// The top byte of the token selects the resolver; any byte not listed throws
 		// InvalidOperationException.
 		int table = token >> 24;
@@ -144,7 +144,7 @@ public partial class Calculator
 
 	private void PushIfInstanceOf()
 	{
-		Type type = ResolveType(PopValue().ToInt322());
+		Type type = ResolveType(PopValue().ToInt32());
 		IOperand operand = PopValue();
 		if (!IsInstanceOf(operand.GetValue(), type))
 			throw new InvalidCastException();
@@ -153,7 +153,7 @@ public partial class Calculator
 
 	private void PushIsInstance()
 	{
-		Type type = ResolveType(PopValue().ToInt322());
+		Type type = ResolveType(PopValue().ToInt32());
 		IOperand operand = PopValue();
 		if (!IsInstanceOf(operand.GetValue(), type))
 			operand = new ExceptionFrame(null);
@@ -278,12 +278,12 @@ public partial class Calculator
 		{
 			return Convert.ToInt16(GetValue());
 		}
-		public virtual int ToInt322()
+		public virtual int ToInt32()
 		{
 			return Convert.ToInt32(GetValue());
 		}
 
-		public virtual long ToInt642()
+		public virtual long ToInt64()
 		{
 			return Convert.ToInt64(GetValue());
 		}
@@ -336,7 +336,7 @@ public partial class Calculator
 			throw new InvalidOperationException();
 		}
 
-		public virtual unsafe void* ToPointer2()
+		public virtual unsafe void* ToPointer()
 		{
 			throw new InvalidOperationException();
 		}
@@ -410,12 +410,12 @@ public partial class Calculator
 			return (short)intValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return intValue;
 		}
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return intValue;
 		}

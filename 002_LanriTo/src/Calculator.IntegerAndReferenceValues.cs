@@ -10,12 +10,12 @@ public partial class Calculator
   {
     public override ValueBase AsValue()
     {
-      return new Int32Value(ToInt322());
+      return new Int32Value(ToInt32());
     }
     /// <summary>
     /// true maps to 1 and false maps to 0.
     /// </summary>
-    public override int ToInt322()
+    public override int ToInt32()
     {
       if (!booleanValue)
         return 0;
@@ -46,7 +46,7 @@ public partial class Calculator
     }
     public override ValueBase AsValue()
     {
-      return new Int32Value(ToInt322());
+      return new Int32Value(ToInt32());
     }
 
     // conversions
@@ -72,7 +72,7 @@ public partial class Calculator
       return charValue;
     }
 
-    public override int ToInt322()
+    public override int ToInt32()
     {
       return charValue;
     }
@@ -104,7 +104,7 @@ public partial class Calculator
     }
     public override ValueBase AsValue()
     {
-      return new Int32Value(ToInt322());
+      return new Int32Value(ToInt32());
     }
 
     // conversions
@@ -128,7 +128,7 @@ public partial class Calculator
       return byteValue;
     }
 
-    public override int ToInt322()
+    public override int ToInt32()
     {
       return byteValue;
     }
@@ -164,7 +164,7 @@ public partial class Calculator
     }
     public override ValueBase AsValue()
     {
-      return new Int32Value(ToInt322());
+      return new Int32Value(ToInt32());
     }
 
     // conversions
@@ -189,7 +189,7 @@ public partial class Calculator
       return (ushort)sbyteValue;
     }
 
-    public override int ToInt322()
+    public override int ToInt32()
     {
       return sbyteValue;
     }
@@ -230,7 +230,7 @@ public partial class Calculator
     /// </summary>
     public override ValueBase AsValue()
     {
-      return new Int32Value(ToInt322());
+      return new Int32Value(ToInt32());
     }
 
     // conversions
@@ -254,7 +254,7 @@ public partial class Calculator
       return (ushort)uintValue;
     }
 
-    public override int ToInt322()
+    public override int ToInt32()
     {
       // Reinterprets the bits, e.g. 2147483648 becomes -2147483648.
       return (int)uintValue;
@@ -290,7 +290,7 @@ public partial class Calculator
     /// </summary>
     public override ValueBase AsValue()
     {
-      return new Int64Value(ToInt642());
+      return new Int64Value(ToInt64());
     }
 
     // conversions
@@ -314,7 +314,7 @@ public partial class Calculator
       return (ushort)ulongValue;
     }
 
-    public override int ToInt322()
+    public override int ToInt32()
     {
       return (int)ulongValue;
     }
@@ -324,7 +324,7 @@ public partial class Calculator
       return (uint)ulongValue;
     }
 
-    public override long ToInt642()
+    public override long ToInt64()
     {
       return (long)ulongValue;
     }
@@ -432,14 +432,14 @@ public partial class Calculator
       return converter.ToInt16();
     }
 
-    public override int ToInt322()
+    public override int ToInt32()
     {
-      return converter.ToInt322();
+      return converter.ToInt32();
     }
 
-    public override long ToInt642()
+    public override long ToInt64()
     {
-      return converter.ToInt642();
+      return converter.ToInt64();
     }
 
     public override byte ToByte()
@@ -482,7 +482,7 @@ public partial class Calculator
     /// <summary>
     /// Unboxes the stored pointer object directly rather than using the converter.
     /// </summary>
-    unsafe public override void* ToPointer2()
+    unsafe public override void* ToPointer()
     {
       return Pointer.Unbox(rawValue);
     }
@@ -794,13 +794,13 @@ public partial class Calculator
     {
       return converter.ToInt16();
     }
-    public override int ToInt322()
+    public override int ToInt32()
     {
-      return converter.ToInt322();
+      return converter.ToInt32();
     }
-    public override long ToInt642()
+    public override long ToInt64()
     {
-      return converter.ToInt642();
+      return converter.ToInt64();
     }
     public override byte ToByte()
     {

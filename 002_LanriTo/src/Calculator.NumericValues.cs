@@ -51,11 +51,11 @@ public partial class Calculator
 		{
 			return (short)this.int64Value;
 		}
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)this.int64Value;
 		}
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return this.int64Value;
 		}
@@ -184,11 +184,11 @@ public partial class Calculator
 		{
 			return (short)this.singleValue;
 		}
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)this.singleValue;
 		}
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return (long)this.singleValue;
 		}
@@ -326,11 +326,11 @@ public partial class Calculator
 		{
 			return (short)this.doubleValue;
 		}
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)this.doubleValue;
 		}
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return (long)this.doubleValue;
 		}
@@ -499,7 +499,7 @@ public partial class Calculator
 		/// </summary>
 		public override Calculator.ValueBase AsValue()
 		{
-			return new Calculator.Int32Value(this.ToInt322());
+			return new Calculator.Int32Value(this.ToInt32());
 		}
 		public override sbyte ToSByte()
 		{
@@ -517,7 +517,7 @@ public partial class Calculator
 		{
 			return (ushort)this.int16Value;
 		}
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return this.int16Value;
 		}
@@ -554,7 +554,7 @@ public partial class Calculator
 		/// </summary>
 		public override Calculator.ValueBase AsValue()
 		{
-			return new Calculator.Int32Value(this.ToInt322());
+			return new Calculator.Int32Value(this.ToInt32());
 		}
 		public override sbyte ToSByte()
 		{
@@ -575,7 +575,7 @@ public partial class Calculator
 		{
 			return this.uint16Value;
 		}
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)this.uint16Value;
 		}

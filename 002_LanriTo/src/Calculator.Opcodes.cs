@@ -78,7 +78,7 @@ public partial class Calculator {
     /// the holder is a null literal.
     /// </summary>
     private void AddOperand() {
-        Type type = ResolveType(PopValue().ToInt322());
+        Type type = ResolveType(PopValue().ToInt32());
         IOperand holder = PopValue();
         IOperand operand = ConvertValue(PopValue().ToObject(), type);
         if (holder.IsNullLiteral()) {
@@ -92,7 +92,7 @@ public partial class Calculator {
     /// first.
     /// </summary>
     private void EnterFrames() {
-        int start = PopValue().ToInt322();
+        int start = PopValue().ToInt32();
         foreach (Frame frame in entryList) {
             if (frame.GetStart() == start) {
                 Frames.Push(frame);
@@ -124,7 +124,7 @@ public partial class Calculator {
     }
 
     private void LoadString() {
-        string text = ResolveString(PopValue().ToInt322());
+        string text = ResolveString(PopValue().ToInt32());
         PushValue(new StringBox(text));
     }
 
@@ -255,19 +255,19 @@ public partial class Calculator {
     }
 
     private void OpConvertOperand() {
-        Type type = ResolveType(PopValue().ToInt322());
+        Type type = ResolveType(PopValue().ToInt32());
         IOperand operand = PopValue();
         PushValue(ConvertValue(operand, type));
     }
 
     private void OpConvertValue() {
-        Type type = ResolveType(PopValue().ToInt322());
+        Type type = ResolveType(PopValue().ToInt32());
         object value = PopValue().ConvertTo(type, false);
         PushValue(ConvertValue(value, type));
     }
 
     private void OpConvertValueStrict() {
-        Type type = ResolveType(PopValue().ToInt322());
+        Type type = ResolveType(PopValue().ToInt32());
         object value = PopValue().ConvertTo(type, true);
         PushValue(ConvertValue(value, type));
     }
@@ -281,7 +281,7 @@ public partial class Calculator {
     }
 
     private unsafe void LoadIndirect() {
-        Type type = ResolveType(PopValue().ToInt322());
+        Type type = ResolveType(PopValue().ToInt32());
         IOperand address = PopValue();
         // A null address is passed on unchanged. Anything else must be a boxed Pointer.
         if (!address.IsNullLiteral()) {
@@ -295,7 +295,7 @@ public partial class Calculator {
     }
 
     private void LoadField() {
-        FieldInfo field = ResolveField(PopValue().ToInt322());
+        FieldInfo field = ResolveField(PopValue().ToInt32());
         object target = PopValue().ToObject();
         // Raised explicitly so a null instance target surfaces as NullReferenceException that
         // handlers can catch. For static fields the popped target is ignored.
@@ -306,7 +306,7 @@ public partial class Calculator {
     }
 
     private void LoadFieldAddress() {
-        FieldInfo field = ResolveField(PopValue().ToInt322());
+        FieldInfo field = ResolveField(PopValue().ToInt32());
         object target = PopValue().ToObject();
         if (!field.IsStatic && target == null) {
             throw new NullReferenceException();
@@ -318,7 +318,7 @@ public partial class Calculator {
     /// Stack order, from the top down, is token, value, target.
     /// </summary>
     private void StoreField() {
-        FieldInfo field = ResolveField(PopValue().ToInt322());
+        FieldInfo field = ResolveField(PopValue().ToInt32());
         IOperand value = PopValue();
         object target = PopValue().ToObject();
         if (!field.IsStatic && target == null) {
@@ -331,7 +331,7 @@ public partial class Calculator {
     /// Unlike StoreField, no target slot is popped.
     /// </summary>
     private void StoreStaticField() {
-        FieldInfo field = ResolveField(PopValue().ToInt322());
+        FieldInfo field = ResolveField(PopValue().ToInt32());
         IOperand value = PopValue();
         field.SetValue(null, ConvertValue(value, field.FieldType).ToObject());
     }

@@ -16,7 +16,7 @@ public partial class Calculator
 		public override double ToDouble() => converter.ToDouble();
 		public override IntPtr ToIntPtr() => pointer;
 		public override UIntPtr ToUIntPtr() => converter.ToUIntPtr();
-		public override unsafe void* ToPointer2() => pointer.ToPointer();
+		public override unsafe void* ToPointer() => pointer.ToPointer();
 		public override object ConvertTo(Type type, bool narrow) => converter.ConvertTo(type, narrow);
 	}
 
@@ -53,8 +53,8 @@ public partial class Calculator
 
 		public override sbyte ToSByte() => inner.ToSByte();
 		public override short ToInt16() => inner.ToInt16();
-		public override int ToInt322() => inner.ToInt322();
-		public override long ToInt642() => inner.ToInt642();
+		public override int ToInt32() => inner.ToInt32();
+		public override long ToInt64() => inner.ToInt64();
 		public override byte ToByte() => inner.ToByte();
 		public override ushort ToUInt16() => inner.ToUInt16();
 		public override uint ToUInt32() => inner.ToUInt32();
@@ -63,7 +63,7 @@ public partial class Calculator
 		public override double ToDouble() => inner.ToDouble();
 		public override IntPtr ToIntPtr() => inner.ToIntPtr();
 		public override UIntPtr ToUIntPtr() => rawSize;
-		public override unsafe void* ToPointer2() => rawSize.ToPointer();
+		public override unsafe void* ToPointer() => rawSize.ToPointer();
 		public override object ConvertTo(Type type, bool narrow) => inner.ConvertTo(type, narrow);
 
 		private UIntPtr rawSize;
@@ -133,17 +133,17 @@ public partial class Calculator
 		{
 			return inner.ToUInt16();
 		}
-		public override int ToInt322()
+		public override int ToInt32()
 		{
-			return inner.ToInt322();
+			return inner.ToInt32();
 		}
 		public override uint ToUInt32()
 		{
 			return inner.ToUInt32();
 		}
-		public override long ToInt642()
+		public override long ToInt64()
 		{
-			return inner.ToInt642();
+			return inner.ToInt64();
 		}
 		public override ulong ToUInt64()
 		{
@@ -165,9 +165,9 @@ public partial class Calculator
 		{
 			long num;
 			if (IntPtr.Size == 4) {
-				num = ToInt322();
+				num = ToInt32();
 			} else {
-				num = ToInt642();
+				num = ToInt64();
 			}
 			return new IntPtr(num);
 		}
@@ -291,13 +291,13 @@ public partial class Calculator
 		}
 
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return Marshal.ReadInt32(pointer);
 		}
 
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return Marshal.ReadInt64(pointer);
 		}
