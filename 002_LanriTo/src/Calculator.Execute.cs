@@ -235,7 +235,7 @@ public partial class Calculator
 	/// </summary>
 	private abstract class IOperand
 	{
-		public abstract IOperand New();
+		public abstract IOperand Clone();
 
 		public abstract object GetValue();
 
@@ -377,7 +377,7 @@ public partial class Calculator
 			return TypeCode.Int32;
 		}
 
-		public override IOperand New()
+		public override IOperand Clone()
 		{
 			return new Int32Value(intValue);
 		}

@@ -30,7 +30,7 @@ public partial class Calculator
     {
       return typeof(char);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new CharValue(charValue);
     }
@@ -90,7 +90,7 @@ public partial class Calculator
     {
       return typeof(byte);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new ByteValue(byteValue);
     }
@@ -150,7 +150,7 @@ public partial class Calculator
     {
       return typeof(sbyte);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new SByteValue(sbyteValue);
     }
@@ -212,7 +212,7 @@ public partial class Calculator
     {
       return typeof(uint);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new UInt32Value(uintValue);
     }
@@ -273,7 +273,7 @@ public partial class Calculator
     {
       return typeof(ulong);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new UInt64Value(ulongValue);
     }
@@ -351,7 +351,7 @@ public partial class Calculator
     {
       return TypeCode.Object;
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new ExceptionFrame(objectValue);
     }
@@ -402,7 +402,7 @@ public partial class Calculator
       else
         return TypeCode.Int64;
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new PointerValue(rawValue, clrType);
     }
@@ -510,7 +510,7 @@ public partial class Calculator
     {
       return typeof(ValueType);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new HandleValue(structValue);
     }
@@ -534,7 +534,7 @@ public partial class Calculator
     {
       return typeof(Array);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new ArrayValue(arrayValue);
     }
@@ -573,7 +573,7 @@ public partial class Calculator
     {
       return innerValue.GetSystemType();
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new WrappedValue(innerValue);
     }
@@ -610,7 +610,7 @@ public partial class Calculator
     {
       return first.GetSystemType();
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new PairOperand(first, second);
     }
@@ -641,7 +641,7 @@ public partial class Calculator
     {
       return field.FieldType;
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new FieldOperand(field, target);
     }
@@ -669,7 +669,7 @@ public partial class Calculator
       // Uses the array's declared element type, not the runtime type of the stored item.
       return array.GetType().GetElementType();
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new ArrayElementValue(array, index);
     }
@@ -718,7 +718,7 @@ public partial class Calculator
     {
       return typeof(MethodBase);
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new MethodValue(method);
     }
@@ -767,7 +767,7 @@ public partial class Calculator
     {
       return converter.GetTypeCode();
     }
-    public override IOperand CloneRef()
+    public override IOperand Clone()
     {
       return new IntPtrValue(pointer);
     }
