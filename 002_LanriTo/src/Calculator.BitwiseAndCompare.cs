@@ -72,8 +72,8 @@ public partial class Calculator
         var rightType = rightValue.GetTypeCode();
         if (leftType == TypeCode.Object || rightType == TypeCode.Object)
         {
-            object obj1 = leftValue.ToObject();
-            object obj2 = rightValue.ToObject();
+            object obj1 = leftValue.GetValue();
+            object obj2 = rightValue.GetValue();
             // Object operands compare by reference only: the same reference gives 0, otherwise a
             // non-null right side gives -1 and a null right side gives 1, so no value ordering is
             // implied.

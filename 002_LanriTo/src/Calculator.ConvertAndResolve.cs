@@ -16,7 +16,7 @@ public partial class Calculator
         {
             if (local != null)
             {
-                e = local.ToObject();
+                e = local.GetValue();
             }
             // Raw integers are turned into the enum type here, so 2 becomes the member of g with
             // value 2. A null value becomes the enum's zero value.
@@ -226,7 +226,7 @@ public partial class Calculator
         {
             if (local != null)
             {
-                return new HandleValue(local.ToObject());
+                return new HandleValue(local.GetValue());
             }
             // Null for a value type becomes a default instance, because a struct cannot hold null.
             object obj25 = (e != null) ? e : Activator.CreateInstance(g);
@@ -234,7 +234,7 @@ public partial class Calculator
         }
         if (g.IsArray)
         {
-            Array array = (local == null) ? (Array) e : (Array) local.ToObject();
+            Array array = (local == null) ? (Array) e : (Array) local.GetValue();
             return new ArrayValue(array);
         }
         if (g.IsPointer)
@@ -255,7 +255,7 @@ public partial class Calculator
         {
             return new ExceptionFrame(e);
         }
-        return new ExceptionFrame(local.ToObject());
+        return new ExceptionFrame(local.GetValue());
     }
 
     /// <summary>
@@ -370,7 +370,7 @@ public partial class Calculator
                 dictionary[index] = operand;
             }
             Type parameterType = infoArray[index].ParameterType;
-            parameters[index] = ConvertValue(operand, parameterType).ToObject();
+            parameters[index] = ConvertValue(operand, parameterType).GetValue();
         }
         ConstructorInfo info = (ConstructorInfo) e;
         object obj5 = info.Invoke(parameters);
@@ -378,7 +378,7 @@ public partial class Calculator
         // the parameters array during the call.
         foreach (KeyValuePair<int, IOperand> pair in dictionary)
         {
-            pair.Value.Assign(parameters[pair.Key]);
+            pair.Value.SetValue(parameters[pair.Key]);
         }
         return ConvertValue(obj5, e.DeclaringType);
     }

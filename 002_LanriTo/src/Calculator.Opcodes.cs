@@ -80,7 +80,7 @@ public partial class Calculator {
     private void AddOperand() {
         Type type = ResolveType(PopValue().ToInt32());
         IOperand holder = PopValue();
-        IOperand operand = ConvertValue(PopValue().ToObject(), type);
+        IOperand operand = ConvertValue(PopValue().GetValue(), type);
         if (holder.IsNullLiteral()) {
             operand = new PairOperand(operand, holder);
         }
@@ -285,18 +285,18 @@ public partial class Calculator {
         IOperand address = PopValue();
         // A null address is passed on unchanged. Anything else must be a boxed Pointer.
         if (!address.IsNullLiteral()) {
-            Pointer pointer = address.ToObject() as Pointer;
+            Pointer pointer = address.GetValue() as Pointer;
             if (pointer == null) {
                 throw new ArgumentException();
             }
-            address = new MarshalPointerAccessor(new IntPtr(Pointer.Unbox(address.ToObject())), type);
+            address = new MarshalPointerAccessor(new IntPtr(Pointer.Unbox(address.GetValue())), type);
         }
         PushValue(ConvertValue(address, type));
     }
 
     private void LoadField() {
         FieldInfo field = ResolveField(PopValue().ToInt32());
-        object target = PopValue().ToObject();
+        object target = PopValue().GetValue();
         // Raised explicitly so a null instance target surfaces as NullReferenceException that
         // handlers can catch. For static fields the popped target is ignored.
         if (!field.IsStatic && target == null) {
@@ -307,7 +307,7 @@ public partial class Calculator {
 
     private void LoadFieldAddress() {
         FieldInfo field = ResolveField(PopValue().ToInt32());
-        object target = PopValue().ToObject();
+        object target = PopValue().GetValue();
         if (!field.IsStatic && target == null) {
             throw new NullReferenceException();
         }
@@ -320,11 +320,11 @@ public partial class Calculator {
     private void StoreField() {
         FieldInfo field = ResolveField(PopValue().ToInt32());
         IOperand value = PopValue();
-        object target = PopValue().ToObject();
+        object target = PopValue().GetValue();
         if (!field.IsStatic && target == null) {
             throw new NullReferenceException();
         }
-        field.SetValue(target, ConvertValue(value, field.FieldType).ToObject());
+        field.SetValue(target, ConvertValue(value, field.FieldType).GetValue());
     }
 
     /// <summary>
@@ -333,6 +333,6 @@ public partial class Calculator {
     private void StoreStaticField() {
         FieldInfo field = ResolveField(PopValue().ToInt32());
         IOperand value = PopValue();
-        field.SetValue(null, ConvertValue(value, field.FieldType).ToObject());
+        field.SetValue(null, ConvertValue(value, field.FieldType).GetValue());
     }
 }
