@@ -52,8 +52,8 @@ public partial class Calculator {
 
             case TypeCode.Single: {
 
-                float a = (unsigned ? left.AsReference() : left).ToSingle();
-                float b = (unsigned ? right.AsReference() : right).ToSingle();
+                float a = (unsigned ? left.AsUnsigned() : left).ToSingle();
+                float b = (unsigned ? right.AsUnsigned() : right).ToSingle();
                 float product = a * b;
 
                 return new SingleValue(product);
@@ -61,8 +61,8 @@ public partial class Calculator {
 
             case TypeCode.Double: {
 
-                double a = (unsigned ? left.AsReference() : left).ToDouble();
-                double b = (unsigned ? right.AsReference() : right).ToDouble();
+                double a = (unsigned ? left.AsUnsigned() : left).ToDouble();
+                double b = (unsigned ? right.AsUnsigned() : right).ToDouble();
 
                 return new DoubleValue(a * b);
             }
@@ -168,16 +168,16 @@ public partial class Calculator {
 
             case TypeCode.Single: {
 
-                float a = (unsigned ? left.AsReference() : left).ToSingle();
-                float b = (unsigned ? right.AsReference() : right).ToSingle();
+                float a = (unsigned ? left.AsUnsigned() : left).ToSingle();
+                float b = (unsigned ? right.AsUnsigned() : right).ToSingle();
 
                 return new SingleValue(a - b);
             }
 
             case TypeCode.Double: {
 
-                double a = (unsigned ? left.AsReference() : left).ToDouble();
-                double b = (unsigned ? right.AsReference() : right).ToDouble();
+                double a = (unsigned ? left.AsUnsigned() : left).ToDouble();
+                double b = (unsigned ? right.AsUnsigned() : right).ToDouble();
 
                 return new DoubleValue(a - b);
             }
@@ -217,16 +217,16 @@ public partial class Calculator {
 
             case TypeCode.Single: {
 
-                float a = (unsigned ? left.AsReference() : left).ToSingle();
-                float b = (unsigned ? right.AsReference() : right).ToSingle();
+                float a = (unsigned ? left.AsUnsigned() : left).ToSingle();
+                float b = (unsigned ? right.AsUnsigned() : right).ToSingle();
 
                 return new SingleValue(a / b);
             }
 
             case TypeCode.Double: {
 
-                double a = (unsigned ? left.AsReference() : left).ToDouble();
-                double b = (unsigned ? right.AsReference() : right).ToDouble();
+                double a = (unsigned ? left.AsUnsigned() : left).ToDouble();
+                double b = (unsigned ? right.AsUnsigned() : right).ToDouble();
 
                 return new DoubleValue(a / b);
             }

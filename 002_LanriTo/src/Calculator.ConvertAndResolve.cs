@@ -362,10 +362,10 @@ public partial class Calculator
         for (int index = infoArray.Length - 1; index >= 0; index--)
         {
             IOperand operand = PopValue();
-            // Operands reporting IsNullLiteral are remembered by parameter index so that values
+            // Operands reporting IsReference are remembered by parameter index so that values
             // the constructor places in the parameters array can be written back to them
             // afterwards.
-            if (operand.IsNullLiteral())
+            if (operand.IsReference())
             {
                 dictionary[index] = operand;
             }

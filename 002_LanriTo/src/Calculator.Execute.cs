@@ -241,7 +241,7 @@ public partial class Calculator
 
 		public abstract void SetValue(object value);
 
-		public virtual bool IsNullLiteral()
+		public virtual bool IsReference()
 		{
 			return false;
 		}
@@ -251,7 +251,7 @@ public partial class Calculator
 			throw new InvalidOperationException();
 		}
 
-		public virtual IOperand AsReference()
+		public virtual IOperand AsUnsigned()
 		{
 			return this;
 		}
@@ -469,7 +469,7 @@ public partial class Calculator
 		/// <summary>
 		/// Reinterprets the bits as unsigned, so -1 becomes 4294967295.
 		/// </summary>
-		public override IOperand AsReference()
+		public override IOperand AsUnsigned()
 		{
 			return new UInt32Value((uint)intValue);
 		}

@@ -555,7 +555,7 @@ public partial class Calculator
 
   private abstract class ReferenceHolderBase : ValueBase
   {
-    public override bool IsNullLiteral()
+    public override bool IsReference()
     {
       return true;
     }

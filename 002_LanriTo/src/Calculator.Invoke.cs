@@ -13,12 +13,12 @@ public partial class Calculator
         object[] arguments = new object[parameters.Length];
 
         // Arguments are popped last to first because the last one pushed is on top of the stack.
-        // Operands reporting IsNullLiteral are kept so their values can be written back after the
+        // Operands reporting IsReference are kept so their values can be written back after the
         // call.
         for (int i = parameters.Length - 1; i >= 0; i--)
         {
             IOperand operand = PopValue();
-            if (operand.IsNullLiteral())
+            if (operand.IsReference())
                 byRefArguments[i] = operand;
             arguments[i] = ConvertValue(operand, parameters[i].ParameterType).GetValue();
         }
@@ -37,7 +37,7 @@ public partial class Calculator
             // A value-type constructor is not invoked on the existing instance. A new boxed value
             // is built and copied into the instance operand.
             instance = Activator.CreateInstance(method.DeclaringType, arguments);
-            if (instanceOperand != null && instanceOperand.IsNullLiteral())
+            if (instanceOperand != null && instanceOperand.IsReference())
                 instanceOperand.SetValue(ConvertValue(instance, method.DeclaringType).GetValue());
         }
         else if (!TryGetNullableValue(method, instance, ref result, arguments))
@@ -72,7 +72,7 @@ public partial class Calculator
                         // it call non-public methods.
                         stub = new DynamicMethod("", returnType, parameterTypes, typeof(Calculator).Module, true);
                         ILGenerator il = stub.GetILGenerator();
-                        il.Emit(instanceOperand.IsNullLiteral() ? OpCodes.Ldarga : OpCodes.Ldarg, 0);
+                        il.Emit(instanceOperand.IsReference() ? OpCodes.Ldarga : OpCodes.Ldarg, 0);
                         for (int i = 1; i < parameterTypes.Length; i++)
                             il.Emit(byRefArguments.ContainsKey(i - 1) ? OpCodes.Ldarga : OpCodes.Ldarg, i);
                         il.Emit(OpCodes.Call, methodInfo);
@@ -122,7 +122,7 @@ public partial class Calculator
             for (int i = argumentCount - 1; i >= 0; i--)
             {
                 IOperand operand = PopValue();
-                if (operand.IsNullLiteral())
+                if (operand.IsReference())
                     byRefArguments[i] = operand;
                 Type parameterType = ResolveType(ReadInt32());
                 arguments[i] = ConvertValue(operand, parameterType).GetValue();

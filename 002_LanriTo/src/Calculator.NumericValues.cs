@@ -11,7 +11,7 @@ public partial class Calculator
 		/// <summary>
 		/// The same 64 bits are reinterpreted as unsigned, so -1 becomes 18446744073709551615.
 		/// </summary>
-		public override Calculator.IOperand AsReference()
+		public override Calculator.IOperand AsUnsigned()
 		{
 			return new Calculator.UInt64Value((ulong)this.int64Value);
 		}

@@ -75,13 +75,13 @@ public partial class Calculator {
 
     /// <summary>
     /// Pops a type token, then a holder, then a value. The value is wrapped with the holder when
-    /// the holder is a null literal.
+    /// the holder is a reference.
     /// </summary>
     private void AddOperand() {
         Type type = ResolveType(PopValue().ToInt32());
         IOperand holder = PopValue();
         IOperand operand = ConvertValue(PopValue().GetValue(), type);
-        if (holder.IsNullLiteral()) {
+        if (holder.IsReference()) {
             operand = new PairOperand(operand, holder);
         }
         Operands.Add(operand);
@@ -283,8 +283,8 @@ public partial class Calculator {
     private unsafe void LoadIndirect() {
         Type type = ResolveType(PopValue().ToInt32());
         IOperand address = PopValue();
-        // A null address is passed on unchanged. Anything else must be a boxed Pointer.
-        if (!address.IsNullLiteral()) {
+        // A reference is passed on unchanged. Anything else must be a boxed Pointer.
+        if (!address.IsReference()) {
             Pointer pointer = address.GetValue() as Pointer;
             if (pointer == null) {
                 throw new ArgumentException();

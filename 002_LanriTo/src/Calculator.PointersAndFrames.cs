@@ -96,7 +96,7 @@ public partial class Calculator
 			}
 			throw new InvalidOperationException();
 		}
-		public override IOperand AsReference() => inner.AsReference();
+		public override IOperand AsUnsigned() => inner.AsUnsigned();
 		public override object ConvertTo(Type type, bool narrow) => inner.ConvertTo(type, narrow);
 		public override Type GetSystemType() => enumValue.GetType();
 		public override TypeCode GetTypeCode() => inner.GetTypeCode();
