@@ -253,9 +253,9 @@ public partial class Calculator
         // Every remaining reference type is wrapped unchanged, and null is kept.
         if (local == null)
         {
-            return new ExceptionFrame(e);
+            return new ObjectValue(e);
         }
-        return new ExceptionFrame(local.GetValue());
+        return new ObjectValue(local.GetValue());
     }
 
     /// <summary>

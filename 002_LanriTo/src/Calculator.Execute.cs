@@ -156,7 +156,7 @@ public partial class Calculator
 		Type type = ResolveType(PopValue().ToInt32());
 		IOperand operand = PopValue();
 		if (!IsInstanceOf(operand.GetValue(), type))
-			operand = new ExceptionFrame(null);
+			operand = new ObjectValue(null);
 		PushValue(operand);
 	}
 
@@ -185,7 +185,7 @@ public partial class Calculator
 		IntPtr buffer = Marshal.AllocHGlobal(size);
 		// Recorded so that Execute frees the buffer when it ends.
 		allocations.Add(buffer);
-		PushValue(new ExceptionFrame(Pointer.Box(buffer.ToPointer(), typeof(void*))));
+		PushValue(new ObjectValue(Pointer.Box(buffer.ToPointer(), typeof(void*))));
 	}
 
 	private void FreeAllocations()

@@ -336,10 +336,10 @@ public partial class Calculator
   }
 
   //holds any CLR object
-  private sealed class ExceptionFrame : ValueBase
+  private sealed class ObjectValue : ValueBase
   {
     object objectValue;
-    public ExceptionFrame(object val)
+    public ObjectValue(object val)
     {
       objectValue = val;
     }
@@ -353,7 +353,7 @@ public partial class Calculator
     }
     public override IOperand Clone()
     {
-      return new ExceptionFrame(objectValue);
+      return new ObjectValue(objectValue);
     }
     public override object GetValue()
     {

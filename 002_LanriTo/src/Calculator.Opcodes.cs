@@ -32,7 +32,7 @@ public partial class Calculator {
                     // The frame is not popped here, because the resumed scan must find this entry
                     // in its entries again.
                     PendingFrame = entry;
-                    PendingHandlers.Push(new ExceptionFrame(pendingException));
+                    PendingHandlers.Push(new ObjectValue(pendingException));
                     CurrentOffset = entry.GetSecond();
                     return;
                 }
@@ -46,7 +46,7 @@ public partial class Calculator {
                 // separately.
                 if (thrownType == catchType || thrownType.IsSubclassOf(catchType)) {
                     Frames.Pop();
-                    PendingHandlers.Push(new ExceptionFrame(pendingException));
+                    PendingHandlers.Push(new ObjectValue(pendingException));
                     CurrentOffset = entry.GetFirst();
                     return;
                 }
@@ -117,10 +117,10 @@ public partial class Calculator {
     }
 
     /// <summary>
-    /// A null reference is represented as a frame holding no exception.
+    /// A null reference is represented as an object value holding null.
     /// </summary>
     private void LoadNull() {
-        PushValue(new ExceptionFrame(null));
+        PushValue(new ObjectValue(null));
     }
 
     private void LoadString() {
