@@ -19,14 +19,14 @@ public partial class Calculator {
         }
 
         while (Frames.Count != 0) {
-            List<IMemberRef> entries = Frames.Peek().GetEntries();
+            List<FrameEntry> entries = Frames.Peek().GetEntries();
             // When resuming after a kind 1 entry, the scan continues just past it in the same
             // frame instead of restarting at index 0.
             int start = PendingFrame != null ? entries.IndexOf(PendingFrame) + 1 : 0;
             PendingFrame = null;
 
             for (int i = start; i < entries.Count; i++) {
-                IMemberRef entry = entries[i];
+                FrameEntry entry = entries[i];
                 byte kind = entry.GetKind();
                 if (kind == 1) {
                     // The frame is not popped here, because the resumed scan must find this entry
@@ -56,7 +56,7 @@ public partial class Calculator {
             // Walking backwards pushes the earliest-listed cleanup target last, so it is popped
             // and run first. The rest stay queued until the next call clears them.
             for (int i = entries.Count; i > 0; i--) {
-                IMemberRef entry = entries[i - 1];
+                FrameEntry entry = entries[i - 1];
                 if (entry.GetKind() == 2 || entry.GetKind() == 4) {
                     JumpTargets.Push(entry.GetFirst());
                 }

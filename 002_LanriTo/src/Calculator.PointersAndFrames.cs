@@ -378,9 +378,9 @@ public partial class Calculator
 		private Type valueType;
 	}
 
-	private sealed class IMemberRef
+	private sealed class FrameEntry
 	{
-		public IMemberRef(byte kind, int first, int second)
+		public FrameEntry(byte kind, int first, int second)
 		{
 			this.kind = kind;
 			this.first = first;
@@ -429,9 +429,9 @@ public partial class Calculator
 
 		public void AddEntry(byte kind,int first, int second)
 		{
-			entries.Add(new IMemberRef(kind, first, second));
+			entries.Add(new FrameEntry(kind, first, second));
 		}
-		public List<IMemberRef> GetEntries()
+		public List<FrameEntry> GetEntries()
 		{
 			return entries;
 		}
@@ -439,7 +439,7 @@ public partial class Calculator
 		int start;
 		int end;
 
-		List<IMemberRef> entries = new List<IMemberRef>();
+		List<FrameEntry> entries = new List<FrameEntry>();
 
 	}
 
