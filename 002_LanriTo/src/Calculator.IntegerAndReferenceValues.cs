@@ -486,9 +486,9 @@ public partial class Calculator
     {
       return Pointer.Unbox(rawValue);
     }
-    public override object ConvertTo(Type type, bool bThrow)
+    public override object ConvertTo(Type type, bool unsignedSource)
     {
-      return converter.ConvertTo(type, bThrow);
+      return converter.ConvertTo(type, unsignedSource);
     }
   }
 

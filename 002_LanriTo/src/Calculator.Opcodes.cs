@@ -266,7 +266,7 @@ public partial class Calculator {
         PushValue(ConvertValue(value, type));
     }
 
-    private void OpConvertValueStrict() {
+    private void OpConvertValueUnsigned() {
         Type type = ResolveType(PopValue().ToInt32());
         object value = PopValue().ConvertTo(type, true);
         PushValue(ConvertValue(value, type));

@@ -17,7 +17,7 @@ public partial class Calculator
 		public override IntPtr ToIntPtr() => pointer;
 		public override UIntPtr ToUIntPtr() => converter.ToUIntPtr();
 		public override unsafe void* ToPointer() => pointer.ToPointer();
-		public override object ConvertTo(Type type, bool narrow) => converter.ConvertTo(type, narrow);
+		public override object ConvertTo(Type type, bool unsignedSource) => converter.ConvertTo(type, unsignedSource);
 	}
 
     private sealed partial class UIntPtrValue : ValueBase
@@ -64,7 +64,7 @@ public partial class Calculator
 		public override IntPtr ToIntPtr() => inner.ToIntPtr();
 		public override UIntPtr ToUIntPtr() => rawSize;
 		public override unsafe void* ToPointer() => rawSize.ToPointer();
-		public override object ConvertTo(Type type, bool narrow) => inner.ConvertTo(type, narrow);
+		public override object ConvertTo(Type type, bool unsignedSource) => inner.ConvertTo(type, unsignedSource);
 
 		private UIntPtr rawSize;
 
@@ -97,7 +97,7 @@ public partial class Calculator
 			throw new InvalidOperationException();
 		}
 		public override IOperand AsUnsigned() => inner.AsUnsigned();
-		public override object ConvertTo(Type type, bool narrow) => inner.ConvertTo(type, narrow);
+		public override object ConvertTo(Type type, bool unsignedSource) => inner.ConvertTo(type, unsignedSource);
 		public override Type GetSystemType() => enumValue.GetType();
 		public override TypeCode GetTypeCode() => inner.GetTypeCode();
 		public override IOperand Clone() => new EnumAccessor(enumValue);
