@@ -209,7 +209,7 @@ public partial class Calculator
 				try
 				{
 					byte opcode = ReadByte();
-					objectTable[opcode].Invoke();
+					opcodeTable[opcode].Invoke();
 					if (CurrentOffset == 0)
 						break;
 				}

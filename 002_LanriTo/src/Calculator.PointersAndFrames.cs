@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 public partial class Calculator 
 {
-    internal delegate void ObjectRecord();
+    internal delegate void OpcodeHandler();
 
 	private sealed partial class IntPtrValue : ValueBase
 	{
