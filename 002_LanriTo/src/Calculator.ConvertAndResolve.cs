@@ -348,18 +348,18 @@ public partial class Calculator
     }
 
     /// <summary>
-    /// Builds an object with constructor e from arguments on the evaluation stack and returns it as
-    /// an operand of the declaring type. e must be a ConstructorInfo, or the cast below throws
-    /// InvalidCastException.
+    /// Builds an object with the constructor from arguments on the evaluation stack and returns it
+    /// as an operand of the declaring type. constructor must be a ConstructorInfo, or the cast
+    /// below throws InvalidCastException.
     /// </summary>
-    private IOperand InvokeMethod(MethodBase e)
+    private IOperand InvokeConstructor(MethodBase constructor)
     {
-        ParameterInfo[] infoArray = e.GetParameters();
-        Dictionary<int, IOperand> dictionary = new Dictionary<int, IOperand>();
-        object[] parameters = new object[infoArray.Length];
+        ParameterInfo[] parameterInfos = constructor.GetParameters();
+        Dictionary<int, IOperand> byRefArguments = new Dictionary<int, IOperand>();
+        object[] parameters = new object[parameterInfos.Length];
         // Arguments were pushed first to last, so the last parameter is on top and is popped
         // first.
-        for (int index = infoArray.Length - 1; index >= 0; index--)
+        for (int index = parameterInfos.Length - 1; index >= 0; index--)
         {
             IOperand operand = PopValue();
             // Operands reporting IsReference are remembered by parameter index so that values
@@ -367,20 +367,19 @@ public partial class Calculator
             // afterwards.
             if (operand.IsReference())
             {
-                dictionary[index] = operand;
+                byRefArguments[index] = operand;
             }
-            Type parameterType = infoArray[index].ParameterType;
+            Type parameterType = parameterInfos[index].ParameterType;
             parameters[index] = ConvertValue(operand, parameterType).GetValue();
         }
-        ConstructorInfo info = (ConstructorInfo) e;
-        object obj5 = info.Invoke(parameters);
+        object instance = ((ConstructorInfo) constructor).Invoke(parameters);
         // Write-back must come after Invoke, because by-reference parameters are only updated in
         // the parameters array during the call.
-        foreach (KeyValuePair<int, IOperand> pair in dictionary)
+        foreach (KeyValuePair<int, IOperand> pair in byRefArguments)
         {
             pair.Value.SetValue(parameters[pair.Key]);
         }
-        return ConvertValue(obj5, e.DeclaringType);
+        return ConvertValue(instance, constructor.DeclaringType);
     }
 
     /// <summary>

@@ -108,7 +108,7 @@ public partial class Calculator
     /// The header holds an Int16 count, one Int32 type token per argument in reverse order, then an
     /// Int32 return token. With count 2, that is count, token1, token0, return. The body follows.
     /// </summary>
-    private IOperand ResolveSlot(int offset, bool checkNull)
+    private IOperand InvokeRoutine(int offset, bool checkNull)
     {
         int savedOffset = CurrentOffset;
         CurrentOffset = offset;
