@@ -5,257 +5,252 @@ using System.Reflection;
 public partial class Calculator
 {
     /// <summary>
-    /// Wraps a raw value or an existing operand as an operand of type g. Operands are converted
-    /// through their own To* methods and raw values through Convert, so a value such as long 5
-    /// becomes an Int32Value for g = int, and an out-of-range value throws OverflowException.
+    /// Wraps a raw value or an existing operand as an operand of the given type. Operands are
+    /// converted through their own To* methods and raw values through Convert, so a value such as
+    /// long 5 becomes an Int32Value for type int, and an out-of-range value throws
+    /// OverflowException.
     /// </summary>
-    private unsafe IOperand ConvertValue(object e, Type g)
+    private unsafe IOperand ConvertValue(object value, Type type)
     {
-        IOperand local = e as IOperand;
-        if (g.IsEnum)
+        IOperand operand = value as IOperand;
+        if (type.IsEnum)
         {
-            if (local != null)
+            if (operand != null)
             {
-                e = local.GetValue();
+                value = operand.GetValue();
             }
-            // Raw integers are turned into the enum type here, so 2 becomes the member of g with
+            // Raw integers are turned into the enum type here, so 2 becomes the member of type with
             // value 2. A null value becomes the enum's zero value.
-            if (e != null && (e as Enum) == null)
+            if (value != null && (value as Enum) == null)
             {
-                e = Enum.ToObject(g, e);
+                value = Enum.ToObject(type, value);
             }
-            Enum enumValue = (e != null) ? (Enum) e : (Enum) Activator.CreateInstance(g);
+            Enum enumValue = (value != null) ? (Enum) value : (Enum) Activator.CreateInstance(type);
             return new EnumAccessor(enumValue);
         }
-        switch (Type.GetTypeCode(g))
+        switch (Type.GetTypeCode(type))
         {
             case TypeCode.Boolean:
             {
                 bool flag;
-                if (local == null)
+                if (operand == null)
                 {
-                    flag = Convert.ToBoolean(e);
+                    flag = Convert.ToBoolean(value);
                 }
                 else
                 {
-                    flag = local.ToBoolean();
+                    flag = operand.ToBoolean();
                 }
                 return new BoolValue(flag);
             }
             case TypeCode.Char:
             {
                 char ch;
-                if (local == null)
+                if (operand == null)
                 {
-                    ch = Convert.ToChar(e);
+                    ch = Convert.ToChar(value);
                 }
                 else
                 {
-                    ch = local.ToChar();
+                    ch = operand.ToChar();
                 }
                 return new CharValue(ch);
             }
             case TypeCode.SByte:
             {
-                sbyte num;
-                if (local == null)
+                sbyte number;
+                if (operand == null)
                 {
-                    num = Convert.ToSByte(e);
+                    number = Convert.ToSByte(value);
                 }
                 else
                 {
-                    num = local.ToSByte();
+                    number = operand.ToSByte();
                 }
-                return new SByteValue(num);
+                return new SByteValue(number);
             }
             case TypeCode.Byte:
             {
-                byte num2;
-                if (local == null)
+                byte number;
+                if (operand == null)
                 {
-                    num2 = Convert.ToByte(e);
+                    number = Convert.ToByte(value);
                 }
                 else
                 {
-                    num2 = local.ToByte();
+                    number = operand.ToByte();
                 }
-                return new ByteValue(num2);
+                return new ByteValue(number);
             }
             case TypeCode.Int16:
             {
-                short num3;
-                if (local == null)
+                short number;
+                if (operand == null)
                 {
-                    num3 = Convert.ToInt16(e);
+                    number = Convert.ToInt16(value);
                 }
                 else
                 {
-                    num3 = local.ToInt16();
+                    number = operand.ToInt16();
                 }
-                return new Int16Value(num3);
+                return new Int16Value(number);
             }
             case TypeCode.UInt16:
             {
-                ushort num4;
-                if (local == null)
+                ushort number;
+                if (operand == null)
                 {
-                    num4 = Convert.ToUInt16(e);
+                    number = Convert.ToUInt16(value);
                 }
                 else
                 {
-                    num4 = local.ToUInt16();
+                    number = operand.ToUInt16();
                 }
-                return new UInt16Value(num4);
+                return new UInt16Value(number);
             }
             case TypeCode.Int32:
             {
-                int num5;
-                if (local == null)
+                int number;
+                if (operand == null)
                 {
-                    num5 = Convert.ToInt32(e);
+                    number = Convert.ToInt32(value);
                 }
                 else
                 {
-                    num5 = local.ToInt32();
+                    number = operand.ToInt32();
                 }
-                return new Int32Value(num5);
+                return new Int32Value(number);
             }
             case TypeCode.UInt32:
             {
-                uint num6;
-                if (local == null)
+                uint number;
+                if (operand == null)
                 {
-                    num6 = Convert.ToUInt32(e);
+                    number = Convert.ToUInt32(value);
                 }
                 else
                 {
-                    num6 = local.ToUInt32();
+                    number = operand.ToUInt32();
                 }
-                return new UInt32Value(num6);
+                return new UInt32Value(number);
             }
             case TypeCode.Int64:
             {
-                long num7;
-                if (local == null)
+                long number;
+                if (operand == null)
                 {
-                    num7 = Convert.ToInt64(e);
+                    number = Convert.ToInt64(value);
                 }
                 else
                 {
-                    num7 = local.ToInt64();
+                    number = operand.ToInt64();
                 }
-                return new Int64Value(num7);
+                return new Int64Value(number);
             }
             case TypeCode.UInt64:
             {
-                ulong num8;
-                if (local == null)
+                ulong number;
+                if (operand == null)
                 {
-                    num8 = Convert.ToUInt64(e);
+                    number = Convert.ToUInt64(value);
                 }
                 else
                 {
-                    num8 = local.ToUInt64();
+                    number = operand.ToUInt64();
                 }
-                return new UInt64Value(num8);
+                return new UInt64Value(number);
             }
             case TypeCode.Single:
             {
-                float num9;
-                if (local == null)
+                float number;
+                if (operand == null)
                 {
-                    num9 = Convert.ToSingle(e);
+                    number = Convert.ToSingle(value);
                 }
                 else
                 {
-                    num9 = local.ToSingle();
+                    number = operand.ToSingle();
                 }
-                return new SingleValue(num9);
+                return new SingleValue(number);
             }
             case TypeCode.Double:
             {
-                double num10;
-                if (local == null)
+                double number;
+                if (operand == null)
                 {
-                    num10 = Convert.ToDouble(e);
+                    number = Convert.ToDouble(value);
                 }
                 else
                 {
-                    num10 = local.ToDouble();
+                    number = operand.ToDouble();
                 }
-                return new DoubleValue(num10);
+                return new DoubleValue(number);
             }
             case TypeCode.String:
             {
                 string str;
-                if (local == null)
+                if (operand == null)
                 {
                     // A direct cast, so a non-string raw value throws InvalidCastException instead
                     // of being formatted.
-                    str = (string) e;
+                    str = (string) value;
                 }
                 else
                 {
-                    str = local.ToString();
+                    str = operand.ToString();
                 }
                 return new StringBox(str);
             }
             default:
                 break;
         }
-        if (g == typeof(IntPtr))
+        if (type == typeof(IntPtr))
         {
-            if (local != null)
+            if (operand != null)
             {
-                return new IntPtrValue(local.ToIntPtr());
+                return new IntPtrValue(operand.ToIntPtr());
             }
             // Null maps to IntPtr.Zero, matching the default of the type.
-            IntPtr num11 = (e == null) ? IntPtr.Zero : (IntPtr) e;
-            return new IntPtrValue(num11);
+            return new IntPtrValue((value == null) ? IntPtr.Zero : (IntPtr) value);
         }
-        if (g == typeof(UIntPtr))
+        if (type == typeof(UIntPtr))
         {
-            if (local != null)
+            if (operand != null)
             {
-                return new UIntPtrValue(local.ToUIntPtr());
+                return new UIntPtrValue(operand.ToUIntPtr());
             }
-            UIntPtr num12 = (e == null) ? UIntPtr.Zero : (UIntPtr) e;
-            return new UIntPtrValue(num12);
+            return new UIntPtrValue((value == null) ? UIntPtr.Zero : (UIntPtr) value);
         }
-        if (g.IsValueType)
+        if (type.IsValueType)
         {
-            if (local != null)
+            if (operand != null)
             {
-                return new HandleValue(local.GetValue());
+                return new HandleValue(operand.GetValue());
             }
             // Null for a value type becomes a default instance, because a struct cannot hold null.
-            object obj25 = (e != null) ? e : Activator.CreateInstance(g);
-            return new HandleValue(obj25);
+            return new HandleValue((value != null) ? value : Activator.CreateInstance(type));
         }
-        if (g.IsArray)
+        if (type.IsArray)
         {
-            Array array = (local == null) ? (Array) e : (Array) local.GetValue();
+            Array array = (operand == null) ? (Array) value : (Array) operand.GetValue();
             return new ArrayValue(array);
         }
-        if (g.IsPointer)
+        if (type.IsPointer)
         {
-            if (local != null)
+            if (operand != null)
             {
-                void* voidPtr = local.ToPointer();
-                object obj4 = Pointer.Box(voidPtr, g);
-                return new PointerValue(obj4, g);
+                return new PointerValue(Pointer.Box(operand.ToPointer(), type), type);
             }
-            // A null raw value boxes as a null pointer of type g.
-            void* pointer = (e == null) ? null : Pointer.Unbox(e);
-            object obj27 = Pointer.Box(pointer, g);
-            return new PointerValue(obj27, g);
+            // A null raw value boxes as a null pointer of that type.
+            void* pointer = (value == null) ? null : Pointer.Unbox(value);
+            return new PointerValue(Pointer.Box(pointer, type), type);
         }
         // Every remaining reference type is wrapped unchanged, and null is kept.
-        if (local == null)
+        if (operand == null)
         {
-            return new ObjectValue(e);
+            return new ObjectValue(value);
         }
-        return new ObjectValue(local.GetValue());
+        return new ObjectValue(operand.GetValue());
     }
 
     /// <summary>
