@@ -258,85 +258,77 @@ public partial class Calculator
     /// table in the top byte, so string, type, method and field tokens do not collide. The cast
     /// after a cache hit still assumes the token is used for only one kind of entry.
     /// </summary>
-    private string ResolveString(int e)
+    private string ResolveString(int token)
     {
-        object obj2;
-        Dictionary<int, object> dictionary = cache;
-        lock (dictionary)
+        object cached;
+        lock (cache)
         {
             string str;
-            if (cache.TryGetValue(e, out obj2))
+            if (cache.TryGetValue(token, out cached))
             {
-                string str2 = (string) obj2;
-                str = str2;
+                str = (string) cached;
             }
             else
             {
                 // A failed resolve throws before Add, so a bad token is never cached.
-                string str3 = module.ResolveString(e);
-                cache.Add(e, str3);
-                str = str3;
+                string resolved = module.ResolveString(token);
+                cache.Add(token, resolved);
+                str = resolved;
             }
             return str;
         }
     }
 
-    private Type ResolveType(int e)
+    private Type ResolveType(int token)
     {
-        object obj2;
+        object cached;
         lock (cache)
         {
-            if (cache.TryGetValue(e, out obj2))
+            if (cache.TryGetValue(token, out cached))
             {
-                return (Type) obj2;
+                return (Type) cached;
             }
-            Type type2 = module.ResolveType(e);
-            cache.Add(e, type2);
-            return type2;
+            Type resolved = module.ResolveType(token);
+            cache.Add(token, resolved);
+            return resolved;
         }
     }
 
-    private MethodBase ResolveMethod(int e)
+    private MethodBase ResolveMethod(int token)
     {
-        MethodBase base2;
-        object obj2;
-        Dictionary<int, object> dictionary = cache;
-        lock (dictionary)
+        MethodBase method;
+        object cached;
+        lock (cache)
         {
-            MethodBase base3;
-            if (cache.TryGetValue(e, out obj2))
+            if (cache.TryGetValue(token, out cached))
             {
-                MethodBase base4 = (MethodBase) obj2;
-                base3 = base4;
+                method = (MethodBase) cached;
             }
             else
             {
-                MethodBase base5 = module.ResolveMethod(e);
-                cache.Add(e, base5);
-                base3 = base5;
+                MethodBase resolved = module.ResolveMethod(token);
+                cache.Add(token, resolved);
+                method = resolved;
             }
-            base2 = base3;
         }
-        return base2;
+        return method;
     }
 
-    private FieldInfo ResolveField(int e)
+    private FieldInfo ResolveField(int token)
     {
         FieldInfo field;
-        object obj2;
-        Dictionary<int, object> dictionary = cache;
-        lock (dictionary)
+        object cached;
+        lock (cache)
         {
-            if (cache.TryGetValue(e, out obj2))
+            if (cache.TryGetValue(token, out cached))
             {
-                FieldInfo field3 = (FieldInfo) obj2;
-                field = field3;
+                field = (FieldInfo) cached;
             }
             else
             {
-                FieldInfo field4 = module.ResolveField(e);
-                cache.Add(e, field4);
-                field = field4;
+                FieldInfo resolved = module.ResolveField(token);
+                cache.Add(token, resolved);
+                field = resolved;
             }
         }
         return field;
