@@ -54,9 +54,8 @@ public partial class Calculator {
 
                 float a = (unsigned ? left.AsUnsigned() : left).ToSingle();
                 float b = (unsigned ? right.AsUnsigned() : right).ToSingle();
-                float product = a * b;
 
-                return new SingleValue(product);
+                return new SingleValue(a * b);
             }
 
             case TypeCode.Double: {

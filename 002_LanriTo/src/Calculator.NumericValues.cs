@@ -73,11 +73,11 @@ public partial class Calculator
 		}
 		public override float ToSingle()
 		{
-			return (float)this.int64Value;
+			return this.int64Value;
 		}
 		public override double ToDouble()
 		{
-			return (double)this.int64Value;
+			return this.int64Value;
 		}
 		public override IntPtr ToIntPtr()
 		{
@@ -194,7 +194,7 @@ public partial class Calculator
 		}
 		public override char ToChar()
 		{
-			return (char)((ushort)this.singleValue);
+			return (char)this.singleValue;
 		}
 		public override byte ToByte()
 		{
@@ -218,7 +218,7 @@ public partial class Calculator
 		}
 		public override double ToDouble()
 		{
-			return (double)this.singleValue;
+			return this.singleValue;
 		}
 		public override IntPtr ToIntPtr()
 		{
@@ -336,7 +336,7 @@ public partial class Calculator
 		}
 		public override char ToChar()
 		{
-			return (char)((ushort)this.doubleValue);
+			return (char)this.doubleValue;
 		}
 		public override byte ToByte()
 		{
@@ -577,11 +577,11 @@ public partial class Calculator
 		}
 		public override int ToInt32()
 		{
-			return (int)this.uint16Value;
+			return this.uint16Value;
 		}
 		public override uint ToUInt32()
 		{
-			return (uint)this.uint16Value;
+			return this.uint16Value;
 		}
 	}
 
