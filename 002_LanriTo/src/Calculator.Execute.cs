@@ -90,36 +90,30 @@ public partial class Calculator
 		// The top byte of the token selects the resolver; any byte not listed throws
 		// InvalidOperationException.
 		int table = token >> 24;
-		ModuleHandle handle;
 		switch (table)
 		{
 			case 0x01:
 			case 0x02:
 			case 0x1B:
-				handle = module.ModuleHandle;
-				PushValue(new HandleValue(handle.ResolveTypeHandle(token)));
+				PushValue(new HandleValue(module.ModuleHandle.ResolveTypeHandle(token)));
 				return;
 			case 0x04:
-				handle = module.ModuleHandle;
-				PushValue(new HandleValue(handle.ResolveFieldHandle(token)));
+				PushValue(new HandleValue(module.ModuleHandle.ResolveFieldHandle(token)));
 				return;
 			case 0x06:
 			case 0x2B:
-				handle = module.ModuleHandle;
-				PushValue(new HandleValue(handle.ResolveMethodHandle(token)));
+				PushValue(new HandleValue(module.ModuleHandle.ResolveMethodHandle(token)));
 				return;
 			// Tokens with this top byte can name either a field or a method, so field resolution
 			// is tried first and any failure falls back to method resolution.
 			case 0x0A:
 				try
 				{
-					handle = module.ModuleHandle;
-					PushValue(new HandleValue(handle.ResolveFieldHandle(token)));
+					PushValue(new HandleValue(module.ModuleHandle.ResolveFieldHandle(token)));
 				}
 				catch
 				{
-					handle = module.ModuleHandle;
-					PushValue(new HandleValue(handle.ResolveMethodHandle(token)));
+					PushValue(new HandleValue(module.ModuleHandle.ResolveMethodHandle(token)));
 				}
 				return;
 			default:
