@@ -5,9 +5,9 @@ using System.Runtime.InteropServices;
 
 public partial class Calculator {
     /// <summary>
-    /// Unwinds the frame stack for a thrown exception. Entries of kind 1 divert to a handler and
-    /// resume the scan after themselves on the next call. Kind 0 entries catch by type. Kinds 2 and
-    /// 4 queue cleanup targets.
+    /// Unwinds the frame stack for a thrown exception. Filter entries divert to a handler and
+    /// resume the scan after themselves on the next call. Clause entries catch by type. Finally and
+    /// fault entries queue cleanup targets.
     /// </summary>
     private void HandleException(Exception exception) {
         PendingHandlers.Clear();
@@ -20,15 +20,15 @@ public partial class Calculator {
 
         while (Frames.Count != 0) {
             List<FrameEntry> entries = Frames.Peek().GetEntries();
-            // When resuming after a kind 1 entry, the scan continues just past it in the same
+            // When resuming after a filter entry, the scan continues just past it in the same
             // frame instead of restarting at index 0.
             int start = PendingFrame != null ? entries.IndexOf(PendingFrame) + 1 : 0;
             PendingFrame = null;
 
             for (int i = start; i < entries.Count; i++) {
                 FrameEntry entry = entries[i];
-                byte kind = entry.GetKind();
-                if (kind == 1) {
+                var kind = (ExceptionHandlingClauseOptions)entry.GetKind();
+                if (kind == ExceptionHandlingClauseOptions.Filter) {
                     // The frame is not popped here, because the resumed scan must find this entry
                     // in its entries again.
                     PendingFrame = entry;
@@ -36,7 +36,7 @@ public partial class Calculator {
                     CurrentOffset = entry.GetSecond();
                     return;
                 }
-                if (kind != 0) {
+                if (kind != ExceptionHandlingClauseOptions.Clause) {
                     continue;
                 }
 
@@ -57,7 +57,8 @@ public partial class Calculator {
             // and run first. The rest stay queued until the next call clears them.
             for (int i = entries.Count; i > 0; i--) {
                 FrameEntry entry = entries[i - 1];
-                if (entry.GetKind() == 2 || entry.GetKind() == 4) {
+                if (entry.GetKind() == (byte)ExceptionHandlingClauseOptions.Finally
+                    || entry.GetKind() == (byte)ExceptionHandlingClauseOptions.Fault) {
                     JumpTargets.Push(entry.GetFirst());
                 }
             }
