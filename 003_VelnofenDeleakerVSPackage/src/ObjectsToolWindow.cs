@@ -16,7 +16,7 @@ namespace Velnofen.DeleakerVSPackage
 	// This class derives from the ToolWindowPane class provided from the MPF in order to use its
 	// implementation of the IVsWindowPane interface.
 	#region ObjectsToolWindow
-	[Guid("9f99c792-068b-47aa-8023-af37ccf016cc")]
+	[Guid(GuidList.guidObjectsToolWindowPersistanceString)]
 	public class ObjectsToolWindow : ToolWindowPane
 	{
 		/// <summary>
