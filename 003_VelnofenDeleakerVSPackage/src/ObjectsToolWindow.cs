@@ -49,13 +49,13 @@ namespace Velnofen.DeleakerVSPackage
 				if (DeleakerVSPackage.Initialized)
 					Init();
 				else
-					DeleakerVSPackage.OnInitialized += DeleakerControlHost_OnInitialized;
+					DeleakerVSPackage.OnInitialized += DeleakerVSPackage_OnInitialized;
             }
         }
 
-		private void DeleakerControlHost_OnInitialized(object sender, EventArgs e)
+		private void DeleakerVSPackage_OnInitialized(object sender, EventArgs e)
         {
-			DeleakerVSPackage.OnInitialized -= DeleakerControlHost_OnInitialized;
+			DeleakerVSPackage.OnInitialized -= DeleakerVSPackage_OnInitialized;
 			this.Init();
 		}
 
