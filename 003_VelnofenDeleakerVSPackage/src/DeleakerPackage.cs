@@ -170,8 +170,7 @@ namespace Velnofen.DeleakerVSPackage
 
 			if (dialogPage is DialogPage)
 			{
-				DialogPage settingsPage = (DialogPage)dialogPage;
-				settingsPage.SaveSettingsToStorage();
+				dialogPage.SaveSettingsToStorage();
 			}
 			else
 			{
