@@ -528,14 +528,10 @@ namespace Velnofen.DeleakerVSPackage
 		/// </summary>
 		public SettingsPage()
 		{
-			string[] intermediateFunctionsTemp;
 			// Both intermediate lists are taken as the SDK returns them through the out arguments.
-			int dummyRes = Api.DeleakerSDK_GetDefaultIntermediateFunctions(out intermediateFunctionsTemp);
-			_IntermediateFunctions = intermediateFunctionsTemp;
+			Api.DeleakerSDK_GetDefaultIntermediateFunctions(out _IntermediateFunctions);
 
-			string[] intermediateModulesTemp;
-			dummyRes = Api.DeleakerSDK_GetDefaultIntermediateModules(out intermediateModulesTemp);
-			_IntermediateModules = intermediateModulesTemp;
+			Api.DeleakerSDK_GetDefaultIntermediateModules(out _IntermediateModules);
 
 			_LogDirectory = Consts.DefaultLogDirectory;
 			_WorkingDirectory = Consts.DefaultWorkingDirectory;
