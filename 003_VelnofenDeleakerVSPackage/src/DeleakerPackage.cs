@@ -219,25 +219,25 @@ namespace Velnofen.DeleakerVSPackage
 			{
 				// Enable (262) and Disable (263) are OleMenuCommands so their visibility can
 				// follow Settings.Enabled. The remaining commands are always shown.
-				CommandID ts_id = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerObjects);
-				MenuCommand menuCmd = new MenuCommand(this.OnMenuShowObjects, ts_id);
+				CommandID menuCommandID = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerObjects);
+				MenuCommand menuCmd = new MenuCommand(this.OnMenuShowObjects, menuCommandID);
 				mcs.AddCommand(menuCmd);
-				ts_id = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerOptions);
-				menuCmd = new MenuCommand(this.OnMenuShowOptions, ts_id);
+				menuCommandID = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerOptions);
+				menuCmd = new MenuCommand(this.OnMenuShowOptions, menuCommandID);
 				mcs.AddCommand(menuCmd);
-				ts_id = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerEnable);
-				OleMenuCommand menuCmdOle = new OleMenuCommand(this.OnMenuEnableDeleaker, ts_id);
+				menuCommandID = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerEnable);
+				OleMenuCommand menuCmdOle = new OleMenuCommand(this.OnMenuEnableDeleaker, menuCommandID);
 				menuCmdOle.BeforeQueryStatus += this.EnableDeleakerMenuItem_BeforeQueryStatus;
 				mcs.AddCommand(menuCmdOle);
-				ts_id = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerDisable);
-				menuCmdOle = new OleMenuCommand(this.OnMenuDisableDeleaker, ts_id);
+				menuCommandID = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerDisable);
+				menuCmdOle = new OleMenuCommand(this.OnMenuDisableDeleaker, menuCommandID);
 				menuCmdOle.BeforeQueryStatus += this.DisableDeleakerMenuItem_BeforeQueryStatus;
 				mcs.AddCommand(menuCmdOle);
-				ts_id = new CommandID(GuidList.guidDeleakerCmdSet, 260);
-				menuCmd = new MenuCommand(this.OnMenuBuy, ts_id);
+				menuCommandID = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerBuy);
+				menuCmd = new MenuCommand(this.OnMenuBuy, menuCommandID);
 				mcs.AddCommand(menuCmd);
-				ts_id = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerHomePage);
-				menuCmd = new MenuCommand(this.OnMenuHomePage, ts_id);
+				menuCommandID = new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerHomePage);
+				menuCmd = new MenuCommand(this.OnMenuHomePage, menuCommandID);
 				mcs.AddCommand(menuCmd);
 			}
 
