@@ -210,13 +210,12 @@ namespace LanriTo.SnapshotDb
          if (Result)
          {
             string ModulePath = (string)_Reader[0];
-            // Despite the name, this is the number of groups for the module, not a sum of their
-            // hit counts.
-            int HitCount = (int)(long)_Reader[1];
+            // The number of groups for the module, not a sum of their hit counts.
+            int AllocationCount = (int)(long)_Reader[1];
 
             _CurrentModule = new AllocationGroupModule(
                ModulePath,
-               HitCount);
+               AllocationCount);
          }
 
          return Result;
