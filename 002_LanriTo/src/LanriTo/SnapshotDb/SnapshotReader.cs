@@ -576,12 +576,12 @@ public class StackEntryReader : IEnumerable<StackEntry>, IEnumerator<StackEntry>
 
     long GetStackTraceStackEntryCallerId(SQLiteConnection Connection , long StackTraceId) {
         String sql = "SELECT CallerStackEntry_id FROM StackTrace WHERE rowid = @rowid";
-        using (SQLiteCommand cmd2 = new SQLiteCommand(sql, Connection))
+        using (SQLiteCommand cmd = new SQLiteCommand(sql, Connection))
         {
-            cmd2.Parameters.AddWithValue("rowid", StackTraceId);
-            using (SQLiteDataReader sqlReader2 = cmd2.ExecuteReader()) {
-                if (sqlReader2.Read()) {
-                    return (long)sqlReader2[0];
+            cmd.Parameters.AddWithValue("rowid", StackTraceId);
+            using (SQLiteDataReader sqlReader = cmd.ExecuteReader()) {
+                if (sqlReader.Read()) {
+                    return (long)sqlReader[0];
                 }
             }
         }
