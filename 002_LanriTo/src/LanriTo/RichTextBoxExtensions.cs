@@ -18,8 +18,7 @@ namespace LanriTo {
         }
 
         public static void AppendText(this RichTextBox RichTextBox, string text, DeEnumLogLevel logLevel) {
-            var color = LogLevelColor.GetColor(RichTextBox.ForeColor, logLevel);
-            AppendText(RichTextBox, text, color);
+            AppendText(RichTextBox, text, LogLevelColor.GetColor(RichTextBox.ForeColor, logLevel));
         }
 
         public static void AddStandardContextMenu(RichTextBox RichTextBox) {

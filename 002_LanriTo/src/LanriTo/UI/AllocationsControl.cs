@@ -1070,7 +1070,6 @@ namespace LanriTo.UI
 
 		private void backgroundWorkerExportToXml_DoWork(object sender, DoWorkEventArgs e)
 		{
-			BackgroundWorker worker = (BackgroundWorker)sender;
 			BackgroundWorkerExportToXmlData data = (BackgroundWorkerExportToXmlData)e.Argument;
 
 			// The export uses the current filter and sort, so the file lists rows in the same

@@ -44,8 +44,7 @@ namespace LanriTo.UI
             _checkBoxShowFullStack.BackColor = System.Drawing.Color.Transparent;
             _checkBoxShowFullStack.FlatStyle = FlatStyle.Standard;
             _checkBoxShowFullStack.Font = StackToolbar.Font;
-            ToolStripControlHost toolStripControlHost = new ToolStripControlHost(_checkBoxShowFullStack);
-            StackToolbar.Items.Insert(StackToolbar.Items.Count, toolStripControlHost);
+            StackToolbar.Items.Insert(StackToolbar.Items.Count, new ToolStripControlHost(_checkBoxShowFullStack));
             _checkBoxShowFullStack.CheckedChanged += new EventHandler(CheckBoxShowFullStack_CheckedChanged);
 
             // Delays are in milliseconds: 1 s before the tip appears, 5 s shown, 0.5 s between
