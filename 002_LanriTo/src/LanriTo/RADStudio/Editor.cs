@@ -155,7 +155,7 @@ namespace LanriTo.RADStudio {
         {
             List<Editor> Editors = new List<Editor>();
             Editors.Add(new Editor(EditorType.SystemDefault));
-            foreach (EditorType EditorTypeValue in (EditorType[])Enum.GetValues(typeof(EditorType)))
+            foreach (EditorType EditorTypeValue in Enum.GetValues(typeof(EditorType)))
             {
                 if (_EditorTypeToDteVersion.ContainsKey(EditorTypeValue) && IsVSInstalledByProgID((string)_EditorTypeToDteVersion[EditorTypeValue]))
                 {
